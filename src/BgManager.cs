@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; attaching it adds no behaviour.
+/// </summary>
+public class BgManager : MonoBehaviour {
+
+
+
+    // Use this for initialization
+    void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}

@@ -4,7 +4,6 @@ using Firebase;
 using Firebase.Database;
 using Firebase.Unity.Editor;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Public field names match the database key constants, so JsonUtility output has the same shape as

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Algorithms;
 using JetBrains.Annotations;
 /// <summary>
 /// Eases the camera toward the player on each axis past a margin, then clamps to the given bounds.

@@ -49,7 +49,7 @@ public class CircleSpawner : MonoBehaviour
         InitLevelDataInsance();
         // Single mode builds 5000 entries locally; the multiplayer master reuses the shared
         // generator, and other clients parse the string they received.
-        if (PopupSystem.Instance.gameMode == PopupSystem.GameMode.Single)
+        if (PopupSystem.Instance.gameMode == GameMode.Noraml)
         {
             LevelGenerator mLevelGenerator = new LevelGenerator();
             mLevelGenerator.GenerateLevelData(5000);

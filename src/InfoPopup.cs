@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using DG.Tweening;
-using UnityEngine.UI;
 
 /// <summary>
 /// One dialog with two button layouts: Show picks yes/no, ShowInfo picks a single OK. Each mode

@@ -44,7 +44,7 @@ public class PvPFriendPlay : PvPQuickPlay {
     public override void OnPhotonCreateRoomFailed(object[] codeAndMsg) {
         // On retry a new code is drawn and shown before the room is created again, and the clock
         // restarts.
-        PopupSystem.Instance.ShowMessage("Create room failed!, Please Try again!", delegate {
+        PopupSystem.Instance.ShowMessage("Create room failed!, Please Try again!", delegate () {
             RandomRoomCode();
             UpdateRoomCode(roomName);
             StartClock(5, 0);
@@ -87,7 +87,7 @@ public class PvPFriendPlay : PvPQuickPlay {
 
     public override void OnTimeOut() {
         AlriRelAnalytic.LogEvent(GameEvent.friend_scene_wait_timeout);
-        PopupSystem.Instance.ShowMessage("Waiting time out...!", delegate {
+        PopupSystem.Instance.ShowMessage("Waiting time out...!", delegate () {
             BackToPvpMode();
         });
         // The room is left at once; the message's callback only navigates back.

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Advertisements;
-using UnityEngine.UI;
 
 /// <summary>
 /// Offer to continue by watching a rewarded ad; gameplay is frozen while it is open.

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using Algorithms;
 using Random = UnityEngine.Random;
 
 using System.Linq;

@@ -108,7 +108,7 @@ public class Util {
 		sn.SpinUp(text, size, color, duration);
 	}
 
-	public static void SpinUpText( Vector3 atPos, string text, float duration )
+	public static void SpinUpText( Vector3 atPos, string text, float duration = 1f )
 	{
 		SpinNumber sn = TrashMan.spawn("SpinText", atPos).GetComponent<SpinNumber>();
 		sn.SpinUp(text, duration);

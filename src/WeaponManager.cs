@@ -1,5 +1,4 @@
 using UnityEngine;
-using Algorithms;
 
 /// <summary>
 /// Builds the per-tier tables over MAX_WEAPON tiers from the highest circle HP.

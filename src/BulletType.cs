@@ -1,0 +1,7 @@
+/// <summary>
+/// NormalBullet comes first because Bonus never sets its bulletType.
+/// </summary>
+public enum BulletType
+{
+    NormalBullet
+}

@@ -1,0 +1,118 @@
+// Stand-in for the Firebase Realtime Database for Unity (Firebase.Database): queries and references into the in-memory tree; not the real SDK.
+using System;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace Firebase.Database
+{
+    public class Query
+    {
+        internal readonly FirebaseDatabase database;
+        internal readonly string[] path;
+
+        internal Query(FirebaseDatabase database, string[] path)
+        {
+            this.database = database;
+            this.path = path;
+        }
+
+        internal string PathKey
+        {
+            get { return path.Length == 0 ? null : path[path.Length - 1]; }
+        }
+
+        public Task<DataSnapshot> GetValueAsync()
+        {
+            return Task.FromResult(new DataSnapshot(PathKey, DataTree.Copy(database.Get(path))));
+        }
+
+        // Children always come back in key order; the ordering child isn't used beyond that.
+        public Query OrderByChild(string path)
+        {
+            if (string.IsNullOrEmpty(path))
+            {
+                throw new DatabaseException("OrderByChild needs a non-empty path.");
+            }
+            DataTree.SplitPath(path);
+            return new Query(database, this.path);
+        }
+    }
+
+    public class DatabaseReference : Query
+    {
+        internal DatabaseReference(FirebaseDatabase database, string[] path)
+            : base(database, path)
+        {
+        }
+
+        public string Key
+        {
+            get { return PathKey; }
+        }
+
+        public DatabaseReference Child(string pathString)
+        {
+            string[] more = DataTree.SplitPath(pathString);
+            var full = new string[path.Length + more.Length];
+            path.CopyTo(full, 0);
+            more.CopyTo(full, path.Length);
+            return new DatabaseReference(database, full);
+        }
+
+        public Task SetRawJsonValueAsync(string jsonValue)
+        {
+            object node;
+            try
+            {
+                if (jsonValue == null)
+                {
+                    node = null;
+                }
+                else
+                {
+                    using (JsonDocument document = JsonDocument.Parse(jsonValue))
+                    {
+                        node = DataTree.FromJson(document.RootElement);
+                    }
+                }
+            }
+            catch (JsonException e)
+            {
+                return Task.FromException(new DatabaseException("Invalid JSON: " + e.Message));
+            }
+            catch (DatabaseException e)
+            {
+                return Task.FromException(e);
+            }
+            database.Set(path, node);
+            return Task.CompletedTask;
+        }
+
+        // Runs the function once on a copy of the current value; the task is faulted if it throws.
+        public Task<DataSnapshot> RunTransaction(Func<MutableData, TransactionResult> transaction)
+        {
+            try
+            {
+                var data = new MutableData(DataTree.ToPublic(database.Get(path)));
+                TransactionResult result = transaction(data);
+                if (result == null)
+                {
+                    throw new DatabaseException("The transaction function returned null.");
+                }
+                if (result.IsSuccess)
+                {
+                    if (result.Data == null)
+                    {
+                        throw new DatabaseException("TransactionResult.Success needs the MutableData.");
+                    }
+                    database.Set(path, DataTree.FromObject(result.Data.Value));
+                }
+            }
+            catch (Exception e)
+            {
+                return Task.FromException<DataSnapshot>(e);
+            }
+            return GetValueAsync();
+        }
+    }
+}

@@ -1,0 +1,75 @@
+// Stand-in for Unity Ads (UnityEngine.Advertisements): ad service, plain; shows nothing and reports a set result.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult
+    {
+        Failed,
+        Skipped,
+        Finished
+    }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback { get; set; }
+    }
+
+    public static class Advertisement
+    {
+        // The result every later Show reports.
+        public static ShowResult NextResult = ShowResult.Finished;
+
+        // Placements shown so far, in order ("video" when none was named).
+        public static List<string> Shown = new List<string>();
+
+        public static bool isInitialized { get; private set; }
+
+        public static void Initialize(string gameId)
+        {
+            isInitialized = true;
+        }
+
+        public static bool IsReady()
+        {
+            return isInitialized;
+        }
+
+        public static bool IsReady(string placementId)
+        {
+            return isInitialized;
+        }
+
+        public static void Show()
+        {
+            Show(null, null);
+        }
+
+        public static void Show(string placementId)
+        {
+            Show(placementId, null);
+        }
+
+        public static void Show(string placementId, ShowOptions showOptions)
+        {
+            string placement = string.IsNullOrEmpty(placementId) ? "video" : placementId;
+            Shown.Add(placement);
+            Debug.Log("[Ads] showing " + placement);
+
+            ShowResult result = NextResult;
+            Action<ShowResult> callback = showOptions != null ? showOptions.resultCallback : null;
+            if (callback == null)
+            {
+                return;
+            }
+            Action handler = null;
+            handler = () =>
+            {
+                EngineLoop.Frame -= handler;
+                callback(result);
+            };
+            EngineLoop.Frame += handler;
+        }
+    }
+}

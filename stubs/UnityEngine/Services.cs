@@ -1,0 +1,321 @@
+// Stand-in for the Unity engine's services (UnityEngine): scenes, Resources, PlayerPrefs (in
+// memory), Input set by the host, Application (a desktop platform; Quit and OpenURL are printed),
+// Debug (printed), Shader, blank textures, WWW (a file or http on this machine), JsonUtility and the
+// Android bridge (the share intent is printed). Not the real engine.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+    }
+
+    public static class SceneManager
+    {
+        // As in Unity, the scene changes at the end of the frame.
+        public static void LoadScene(string sceneName) => EngineLoop.RequestScene(sceneName);
+        public static void LoadScene(int sceneBuildIndex) => EngineLoop.RequestScene(EngineLoop.SceneName(sceneBuildIndex));
+
+        public static Scene GetActiveScene()
+        {
+            return new Scene { name = EngineLoop.activeScene, buildIndex = EngineLoop.SceneIndex(EngineLoop.activeScene) };
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        public static Object Load(string path) => EngineLoop.Prefab(path);
+    }
+
+    public static class PlayerPrefs
+    {
+        private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
+        public static void SetString(string key, string value) => values[key] = value;
+        public static void SetInt(string key, int value) => values[key] = value;
+        public static void SetFloat(string key, float value) => values[key] = value;
+        public static bool HasKey(string key) => values.ContainsKey(key);
+        public static void DeleteKey(string key) => values.Remove(key);
+        public static void DeleteAll() => values.Clear();
+        public static void Save() { }
+    }
+
+    public enum KeyCode { None, Escape, Space, Return }
+
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        private static bool mouseHeld, mousePressed, mouseReleased;
+
+        public static Vector3 mousePosition { get; private set; }
+
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
+        public static bool GetMouseButtonDown(int button) => button == 0 && mousePressed;
+        public static bool GetMouseButtonUp(int button) => button == 0 && mouseReleased;
+
+        // Stand-in: the host presses a key for the next frame.
+        public static void PressKey(KeyCode key) => down.Add(key);
+
+        // Stand-in: the host moves the pointer (a touch) in screen pixels, pressed or not.
+        public static void SetPointer(Vector3 screenPosition, bool pressed)
+        {
+            mousePressed |= pressed && !mouseHeld;
+            mouseReleased |= !pressed && mouseHeld;
+            mouseHeld = pressed;
+            mousePosition = screenPosition;
+        }
+
+        internal static void EndFrame()
+        {
+            down.Clear();
+            mousePressed = false;
+            mouseReleased = false;
+        }
+    }
+
+    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application
+    {
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static bool isEditor => false;
+
+        // Stand-in: settable so that a host can take the network away.
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        public static bool hasQuit { get; private set; }
+
+        public static void Quit()
+        {
+            hasQuit = true;
+            Debug.Log("[Application] Quit");
+        }
+
+        public static void OpenURL(string url) => Debug.Log("[Application] OpenURL " + url);
+    }
+
+    public static class Debug
+    {
+        public static TextWriter Out = Console.Out;
+
+        public static void Log(object message) => Out.WriteLine(message);
+        public static void LogWarning(object message) => Out.WriteLine("Warning: " + message);
+
+        public static void LogError(object message)
+        {
+            EngineLoop.Errors.Add(Convert.ToString(message));
+            Out.WriteLine("Error: " + message);
+        }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string shaderName) => new Shader { name = shaderName };
+    }
+
+    public enum TextureFormat { ARGB32, RGB24, RGBA32 }
+
+    // A blank placeholder image.
+    public class Texture2D : Object
+    {
+        public int width { get; }
+        public int height { get; }
+
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+            name = "blank";
+        }
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+
+        public void ReadPixels(Rect source, int destX, int destY) { }
+        public void Apply() { }
+
+        // A PNG of the blank (black) image.
+        public byte[] EncodeToPNG()
+        {
+            var raw = new MemoryStream();
+            using (var z = new ZLibStream(raw, CompressionLevel.Fastest, true))
+            {
+                var row = new byte[1 + width * 3];
+                for (int y = 0; y < height; y++) z.Write(row, 0, row.Length);
+            }
+            var png = new MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+            var header = new byte[13];
+            BigEndian(header, 0, width);
+            BigEndian(header, 4, height);
+            header[8] = 8;
+            header[9] = 2;
+            Chunk(png, "IHDR", header);
+            Chunk(png, "IDAT", raw.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        private static void BigEndian(byte[] b, int at, int v)
+        {
+            b[at] = (byte)(v >> 24);
+            b[at + 1] = (byte)(v >> 16);
+            b[at + 2] = (byte)(v >> 8);
+            b[at + 3] = (byte)v;
+        }
+
+        private static void Chunk(Stream s, string type, byte[] data)
+        {
+            var head = new byte[8];
+            BigEndian(head, 0, data.Length);
+            Encoding.ASCII.GetBytes(type, 0, 4, head, 4);
+            s.Write(head, 0, 8);
+            s.Write(data, 0, data.Length);
+            uint crc = 0xFFFFFFFF;
+            for (int i = 4; i < 8 + data.Length; i++)
+            {
+                crc ^= i < 8 ? head[i] : data[i - 8];
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+            }
+            var tail = new byte[4];
+            BigEndian(tail, 0, (int)~crc);
+            s.Write(tail, 0, 4);
+        }
+    }
+
+    public class WWWForm
+    {
+        public readonly Dictionary<string, object> fields = new Dictionary<string, object>();
+
+        public void AddField(string fieldName, string value) => fields[fieldName] = value;
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName) => fields[fieldName] = contents;
+    }
+
+    // Reads a file (file:// or a path) at once, or an http URL on this machine in the background.
+    public class WWW
+    {
+        private static readonly HttpClient client = new HttpClient();
+        private readonly Task<string> request;
+        private string result;
+        private string failure;
+
+        public WWW(string url)
+        {
+            if (url.StartsWith("http://") || url.StartsWith("https://"))
+            {
+                request = client.GetStringAsync(url);
+                return;
+            }
+            try
+            {
+                result = File.ReadAllText(url.StartsWith("file://") ? new Uri(url).LocalPath : url);
+            }
+            catch (Exception e)
+            {
+                failure = e.Message;
+            }
+        }
+
+        public bool isDone => request == null || request.IsCompleted;
+
+        public string text
+        {
+            get
+            {
+                Settle();
+                return result;
+            }
+        }
+
+        public string error
+        {
+            get
+            {
+                Settle();
+                return failure;
+            }
+        }
+
+        private void Settle()
+        {
+            if (request == null || !request.IsCompleted || result != null || failure != null) return;
+            if (request.IsCompletedSuccessfully) result = request.Result;
+            else failure = request.Exception?.InnerException?.Message ?? "request failed";
+        }
+    }
+
+    public static class JsonUtility
+    {
+        private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+
+        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
+        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
+    }
+
+    // The device side of Android's Java bridge: an intent's calls are kept and printed when started.
+    public class AndroidJavaObject
+    {
+        protected readonly string className;
+        private readonly List<string> calls = new List<string>();
+
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            this.className = className;
+        }
+
+        public T Call<T>(string methodName, params object[] args)
+        {
+            calls.Add(methodName + "(" + string.Join(", ", args) + ")");
+            return this is T self ? self : default(T);
+        }
+
+        public void Call(string methodName, params object[] args)
+        {
+            if (methodName == "startActivity" && args.Length > 0 && args[0] is AndroidJavaObject intent)
+            {
+                Debug.Log("[Device] startActivity " + intent.Describe());
+            }
+        }
+
+        public T GetStatic<T>(string fieldName)
+        {
+            if (typeof(T) == typeof(string)) return (T)(object)(className + "." + fieldName);
+            if (typeof(AndroidJavaObject).IsAssignableFrom(typeof(T))) return (T)(object)new AndroidJavaObject(className + "." + fieldName);
+            return default(T);
+        }
+
+        public T CallStatic<T>(string methodName, params object[] args)
+        {
+            var result = new AndroidJavaObject(className + "." + methodName);
+            foreach (object arg in args)
+            {
+                result.calls.Add(arg is AndroidJavaObject inner ? inner.Describe() : Convert.ToString(arg));
+            }
+            return result is T t ? t : default(T);
+        }
+
+        internal string Describe() => className + " [" + string.Join("; ", calls) + "]";
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}

@@ -111,6 +111,8 @@ public class GameManager : MonoBehaviour
         {
             if (!saved)
             {
+                // A save-me that ran out is still marked shown; hidden here so the next game offers it.
+                PopupSystem.Instance.savePopup.Hide();
                 EndSingleGame();
             }
         });

@@ -256,7 +256,7 @@ public class PopupSystem : MonoBehaviour {
     void CheckActivePopup(MonoBehaviour newPopup) {
 
         HideCountDown();
-        if (activePopup != null) {
+        if (activePopup != null && activePopup != newPopup) {
 			activePopup.gameObject.SetActive(false);
 		}
 		activePopup = newPopup;

@@ -42,8 +42,7 @@ public static class Host
 
     public static void Click(string objectName, string method) => Program.Click(objectName, method);
 
-    public static bool Shown(string objectName) => GameObject.FindObjectsOfType<Transform>().Length > 0 && Find(objectName) != null;
-
+    // The active object of that name, or null.
     public static GameObject Find(string objectName)
     {
         foreach (Transform t in Object.FindObjectsOfType<Transform>())

@@ -112,8 +112,9 @@ public class GameManager : MonoBehaviour
             if (!saved)
             {
                 // A save-me that ran out is still marked shown; hidden here so the next game offers it.
+                // The end popup waits a frame, until the save-me's close has hidden its banner.
                 PopupSystem.Instance.savePopup.Hide();
-                EndSingleGame();
+                Invoke("EndSingleGame", 0f);
             }
         });
     }

@@ -1005,6 +1005,7 @@ public class Player : MonoBehaviour
         // This restores the hp from before the fatal hit, then gives 3 s of blinking
         // invulnerability.
         this.hp = beforeDeathHP;
+        UpdateHeathTextMesh();
         Blink(3);
     }
 

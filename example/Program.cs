@@ -51,7 +51,7 @@ public static class Program
             }
             catch (Exception e)
             {
-                Console.WriteLine("Error: " + e.Message);
+                Console.WriteLine("Error: " + (e.InnerException ?? e).Message);
             }
         }
     }

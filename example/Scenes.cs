@@ -51,7 +51,7 @@ public static class Scenes
         EngineLoop.RegisterScene("QuickPlay", () => BuildWaiting<PvPQuickPlay>("QuickPlay"));
         EngineLoop.RegisterScene("Friend", () =>
         {
-            PvPFriendPlay friend = BuildWaiting<PvPFriendPlay>("Friend");
+            PvPFriendPlay friend = BuildWaiting<PvPFriendPlay>("Friend", false);
             friend.roomCode = Label("RoomCode", friend.transform);
         });
         EngineLoop.RegisterScene("Game", BuildGame);
@@ -357,7 +357,8 @@ public static class Scenes
         mode.AddComponent<PvPMode>();
     }
 
-    private static T BuildWaiting<T>(string name) where T : PvPQuickPlay
+    // A friend room has no search-again button.
+    private static T BuildWaiting<T>(string name, bool searchAgain = true) where T : PvPQuickPlay
     {
         Camera2D(null);
         GameObject go = Obj(name);
@@ -377,7 +378,7 @@ public static class Scenes
         screen.optOSIcon = Sprite("OpponentOSIcon", t);
         screen.backButton = Label("BackButton", t, "[Back]").gameObject;
         screen.loader = Label("Loader", t, "(searching)").gameObject;
-        screen.searchAgainButton = Label("SearchAgainButton", t, "[Search again]").gameObject;
+        if (searchAgain) screen.searchAgainButton = Label("SearchAgainButton", t, "[Search again]").gameObject;
         screen.contentMessage = Label("Message", t);
         screen.clock = Label("Clock", t);
         return screen;

@@ -268,7 +268,7 @@ public class AlriRelDatabase : MonoBehaviour
 						foreach (var item in dict) {
 							var user = item as Dictionary<string, object>;
 							var score = Util.TryGetDictInt(user, SCORE);
-							if (score == arr[i]) {
+							if (score == arr[i] && !list.Contains(user)) {
 								list.Add(user);
 								break;
 							}
@@ -289,10 +289,11 @@ public class AlriRelDatabase : MonoBehaviour
 				DataSnapshot snapshot = task.Result;
 				var data = snapshot.Value as List<object>;
 				// With fewer than 30 entries, the threshold is 0, so any score can enter.
-				// Otherwise it is the score of the last entry in the snapshot.
+				// Otherwise it is the lowest score in the list.
 				if (data != null && data.Count >= maxShowTopUser) {
-					var user = data[data.Count - 1] as Dictionary<string, object>;
-					minBestScore = Util.TryGetDictInt(user, SCORE);
+					minBestScore = int.MaxValue;
+					foreach (var item in data)
+						minBestScore = Math.Min(minBestScore, Util.TryGetDictInt(item as Dictionary<string, object>, SCORE));
 				}
 				else {
 					minBestScore = 0;

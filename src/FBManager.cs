@@ -90,10 +90,12 @@ public class FBManager : MonoBehaviour
 	    	var perms = new List<string>(){"public_profile", "email", "user_friends"};
 			FB.LogInWithReadPermissions(perms, (ILoginResult result) => 
 	    	{
-	    		// IsSuccess sets actionAfterLogin back to None on success, before OnLoginSuccess
-	    		// reads it.
+	    		// IsSuccess sets actionAfterLogin back to None on success, so the pending action
+	    		// is put back for OnLoginSuccess.
+	    		var pendingAction = actionAfterLogin;
 	    		if(IsSuccess(result))
 				{
+					actionAfterLogin = pendingAction;
 					CheckToGetProfileInfo();
 					OnLoginSuccess();
 				}

@@ -140,9 +140,17 @@ public class GameManager : MonoBehaviour
 
     #region PvP
 
+    /// <summary>
+    /// Ends the match on this side: the 30 s countdown stops, so a survivor who died during it is
+    /// not given a second result when it runs out.
+    /// </summary>
     public void SendPvPEndgameResult()
     {
         isMatchEnded = true;
+        if (PopupSystem.Instance.CounDownStartGame != null)
+        {
+            PopupSystem.Instance.CounDownStartGame.StopCount();
+        }
         PopupSystem.Instance.PauseClock();
         PhotonManager.Instance.RaiseEvent(GEventCode.END_GAME, PopupSystem.Instance.countUpClock.GetFinalPauseTime());
     }
@@ -186,7 +194,8 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The opponent asks for a replay: agreed at once if this player asked too, else asked.
+    /// The opponent asks for a replay: agreed at once if this player asked too, else asked. The
+    /// question hides the end popup, so declining goes home as its home button does.
     /// </summary>
     public void OnReplayRequestEvent()
     {
@@ -206,6 +215,10 @@ public class GameManager : MonoBehaviour
                     PhotonManager.Instance.OnReceiviedLevelData += OnReplayReceiviedData;
                 }
                 OnReplayResponseEvent(true);
+            }
+            else
+            {
+                PopupSystem.Instance.pvpEndgamePopup.OnHomeClick();
             }
         });
     }
@@ -238,6 +251,7 @@ public class GameManager : MonoBehaviour
         {
             LevelDataHandler.Instance.InitData();
             LevelDataHandler.Instance.SendData();
+            PopupSystem.Instance.HideLoading();
             SceneManager.LoadScene("Game");
         }
         else

@@ -717,7 +717,7 @@ public class PopupSystem : MonoBehaviour {
 			}
 			else
 			{
-				rate = ((float)myData.win / (myData.win + myData.lose)) * 100;
+				rate = myData.win * 100f / (myData.win + myData.lose);
 			}
 			return Mathf.CeilToInt(rate);
 		}

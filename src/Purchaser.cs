@@ -15,7 +15,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
 	// Google Play Store-specific product identifier subscription product.
 	private static string kProductNameGooglePlaySubscription = "com.unity3d.subscription.original";
-	private System.Action<string> callback;
+	private static System.Action<string> callback;
 
     public string[] kProductIDConsumable;
 
@@ -58,20 +58,20 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
     public void BuyConsumable(int index, System.Action<string> callback)
     {
-        this.callback = callback;
+        Purchaser.callback = callback;
         BuyProductID(kProductIDConsumable[index]);
     }
 
 
     public void BuyNonConsumable(System.Action<string> callback)
     {
-        this.callback = callback;
+        Purchaser.callback = callback;
         BuyProductID(kProductIDNonConsumable);
     }
 
     public void BuySubscription(System.Action<string> callback)
     {
-        this.callback = callback;
+        Purchaser.callback = callback;
         BuyProductID(kProductIDSubscription);
     }
 

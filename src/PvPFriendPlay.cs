@@ -57,11 +57,9 @@ public class PvPFriendPlay : PvPQuickPlay {
     }
 
     /// <summary>
-    /// Joining is the match signal here, so success is shown before the base class reads the
-    /// opponent's info.
+    /// The creator joins its own room too; the base class shows success once the friend is in.
     /// </summary>
     public override void OnJoinedRoom() {
-        ShowPlayerFindSuccess();
         base.OnJoinedRoom();
     }
 

@@ -153,6 +153,7 @@ public class PvPMode : Photon.PunBehaviour
         PopupSystem.Instance.HideLoading();
 
         LevelDataHandler.Instance.SetLevelData(data);
+        PhotonManager.Instance.RaiseEvent(GEventCode.GAME_READY);
 		LoadPvPGamePlay();
     }
 

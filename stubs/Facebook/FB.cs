@@ -46,6 +46,7 @@ namespace Facebook.Unity
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
         {
             IsInitialized = true;
+            Debug.Log("[Facebook] initialised");
             if (onInitComplete != null)
             {
                 onInitComplete();

@@ -88,7 +88,8 @@ namespace Firebase.Database
             return Task.CompletedTask;
         }
 
-        // Runs the function once on a copy of the current value; the task is faulted if it throws.
+        // Runs the function once on a copy of the current value; the task is faulted if it throws
+        // or aborts, as the SDK reports an abort as an error.
         public Task<DataSnapshot> RunTransaction(Func<MutableData, TransactionResult> transaction)
         {
             try
@@ -99,14 +100,15 @@ namespace Firebase.Database
                 {
                     throw new DatabaseException("The transaction function returned null.");
                 }
-                if (result.IsSuccess)
+                if (!result.IsSuccess)
                 {
-                    if (result.Data == null)
-                    {
-                        throw new DatabaseException("TransactionResult.Success needs the MutableData.");
-                    }
-                    database.Set(path, DataTree.FromObject(result.Data.Value));
+                    throw new DatabaseException("The transaction was aborted by the user.");
                 }
+                if (result.Data == null)
+                {
+                    throw new DatabaseException("TransactionResult.Success needs the MutableData.");
+                }
+                database.Set(path, DataTree.FromObject(result.Data.Value));
             }
             catch (Exception e)
             {

@@ -29,6 +29,7 @@ namespace GoogleMobileAds
         public void Initialize(string appId)
         {
             AdLog.Log.Add("initialize " + appId);
+            UnityEngine.Debug.Log("[Admob] initialised");
         }
     }
 }
@@ -217,6 +218,7 @@ namespace GoogleMobileAds.Api
                     return;
                 }
                 AdLog.Log.Add("native loaded " + adUnitId + " " + templateId);
+                UnityEngine.Debug.Log("[Admob] native ad loaded");
                 EventHandler<CustomNativeEventArgs> loaded = OnCustomNativeTemplateAdLoaded;
                 if (loaded != null)
                 {

@@ -29,6 +29,7 @@ namespace UnityEngine.Advertisements
         public static void Initialize(string gameId)
         {
             isInitialized = true;
+            Debug.Log("[Ads] initialised for game " + gameId);
         }
 
         public static bool IsReady()

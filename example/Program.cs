@@ -222,8 +222,9 @@ public static class Program
     public static void PrintScreen()
     {
         var sb = new StringBuilder();
-        sb.AppendFormat(CultureInfo.InvariantCulture, "== {0}  time {1:F1}s  timeScale {2}  music {3}\n",
-            SceneManager.GetActiveScene().name, Time.realtimeSinceStartup, Time.timeScale, SoundManager.Instance.CurrentMusic ?? "none");
+        sb.AppendFormat(CultureInfo.InvariantCulture, "== {0}  time {1:F1}s  timeScale {2}  music {3}{4}{5}\n",
+            SceneManager.GetActiveScene().name, Time.realtimeSinceStartup, Time.timeScale, SoundManager.Instance.CurrentMusic ?? "none",
+            SoundManager.IsMuteAll ? "  (muted)" : string.Empty, string.Concat(SoundManager.Instance.LoopingSfx.Select(clip => "  loop " + clip)));
         Player player = UnityEngine.Object.FindObjectOfType<Player>();
         if (player != null)
         {

@@ -30,11 +30,6 @@ public class CameraShake : MonoBehaviour
         this.magnitude = magnitude;
     }
 
-    public bool IsShaking
-    {
-        get { return remainTime > 0; }
-    }
-
     private void Update()
     {
         if (remainTime <= 0)

@@ -12,7 +12,11 @@ public class SoundManager : MonoBehaviour
     private readonly HashSet<string> loopingSfx = new HashSet<string>();
 
     public string CurrentMusic { get; private set; }
-    public string LastSfx { get; private set; }
+
+    public IEnumerable<string> LoopingSfx
+    {
+        get { return loopingSfx; }
+    }
 
     public static SoundManager Instance
     {
@@ -49,7 +53,6 @@ public class SoundManager : MonoBehaviour
         {
             return;
         }
-        LastSfx = clipName;
         if (loop)
         {
             loopingSfx.Add(clipName);
@@ -59,11 +62,6 @@ public class SoundManager : MonoBehaviour
     public void StopSfx(string clipName)
     {
         loopingSfx.Remove(clipName);
-    }
-
-    public bool IsLooping(string clipName)
-    {
-        return loopingSfx.Contains(clipName);
     }
 
     public void PlayMusic(string clipName)

@@ -242,6 +242,13 @@ public static class Program
         {
             sb.Append("Falling bonuses: ").Append(string.Join(", ", bonuses.Select(b => b.GetComponent<tk2dSprite>().spriteName))).Append('\n');
         }
+        PopupSystem popups = UnityEngine.Object.FindObjectOfType<PopupSystem>();
+        if (popups != null)
+        {
+            var open = popups.transform.Cast<Transform>().Where(p => p.gameObject.activeSelf
+                && p.gameObject.GetComponents().Any(c => c is MonoBehaviour && !(c is UIWidget) && !(c is UITweener)));
+            sb.Append("Popups open: ").Append(string.Join(", ", open.Select(p => p.gameObject.name).DefaultIfEmpty("none"))).Append('\n');
+        }
         var panels = new Dictionary<Transform, List<string>>();
         foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
         {

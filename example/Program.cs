@@ -245,7 +245,7 @@ public static class Program
         PopupSystem popups = UnityEngine.Object.FindObjectOfType<PopupSystem>();
         if (popups != null)
         {
-            var open = popups.transform.Cast<Transform>().Where(p => p.gameObject.activeSelf
+            var open = popups.transform.Cast<Transform>().Where(p => p.gameObject.activeSelf && p.GetComponent<CountDownNumber>() == null
                 && p.gameObject.GetComponents().Any(c => c is MonoBehaviour && !(c is UIWidget) && !(c is UITweener)));
             sb.Append("Popups open: ").Append(string.Join(", ", open.Select(p => p.gameObject.name).DefaultIfEmpty("none"))).Append('\n');
         }

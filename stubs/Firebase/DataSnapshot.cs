@@ -5,12 +5,10 @@ namespace Firebase.Database
 {
     public class DataSnapshot
     {
-        private readonly string key;
         private readonly object node;
 
-        internal DataSnapshot(string key, object node)
+        internal DataSnapshot(object node)
         {
-            this.key = key;
             this.node = node;
         }
 
@@ -19,27 +17,6 @@ namespace Firebase.Database
         public object Value
         {
             get { return DataTree.ToPublic(node); }
-        }
-
-        public bool Exists
-        {
-            get { return node != null; }
-        }
-
-        public long ChildrenCount
-        {
-            get { return DataTree.CountChildren(node); }
-        }
-
-        public string Key
-        {
-            get { return key; }
-        }
-
-        // Null when the node is missing.
-        public string GetRawJsonValue()
-        {
-            return DataTree.ToJson(node);
         }
     }
 

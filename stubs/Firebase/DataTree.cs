@@ -1,11 +1,8 @@
-// Stand-in for the Firebase Realtime Database for Unity: the in-memory JSON tree behind it (conversions, key order, raw JSON); not the real SDK.
+// Stand-in for the Firebase Realtime Database for Unity: the in-memory JSON tree behind it (conversions and key order); not the real SDK.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
-using System.Text;
-using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace Firebase.Database
@@ -73,33 +70,13 @@ namespace Firebase.Database
             return value.ToString(CultureInfo.InvariantCulture) == key;
         }
 
-        internal static void CheckKey(string key)
-        {
-            if (string.IsNullOrEmpty(key))
-            {
-                throw new DatabaseException("Invalid key: keys must be non-empty strings.");
-            }
-            foreach (char c in key)
-            {
-                if (c == '.' || c == '#' || c == '$' || c == '[' || c == ']' || c == '/' || c < 32 || c == 127)
-                {
-                    throw new DatabaseException("Invalid key '" + key + "': keys can't contain '.', '#', '$', '[', ']', '/' or control characters.");
-                }
-            }
-        }
-
         internal static string[] SplitPath(string path)
         {
-            if (path == null)
-            {
-                throw new DatabaseException("Path must not be null.");
-            }
             var parts = new List<string>();
             foreach (string part in path.Split('/'))
             {
                 if (part.Length > 0)
                 {
-                    CheckKey(part);
                     parts.Add(part);
                 }
             }
@@ -177,17 +154,11 @@ namespace Firebase.Database
             {
                 return value;
             }
-            if (value is int || value is long || value is short || value is sbyte
-                || value is byte || value is ushort || value is uint)
+            if (value is int || value is long)
             {
                 return Convert.ToInt64(value, CultureInfo.InvariantCulture);
             }
-            if (value is ulong)
-            {
-                ulong u = (ulong)value;
-                return u <= long.MaxValue ? (object)(long)u : FromDouble(u);
-            }
-            if (value is double || value is float || value is decimal)
+            if (value is double || value is float)
             {
                 return FromDouble(Convert.ToDouble(value, CultureInfo.InvariantCulture));
             }
@@ -278,7 +249,6 @@ namespace Firebase.Database
 
         private static void AddChild(SortedDictionary<string, object> node, string key, object value, Func<object, object> convert)
         {
-            CheckKey(key);
             object child = convert(value);
             if (child == null)
             {
@@ -292,81 +262,11 @@ namespace Firebase.Database
 
         private static object FromDouble(double d)
         {
-            if (double.IsNaN(d) || double.IsInfinity(d))
-            {
-                throw new DatabaseException("NaN and infinite numbers can't be stored.");
-            }
             if (Math.Floor(d) == d && d >= -9223372036854775808.0 && d < 9223372036854775808.0)
             {
                 return (long)d;
             }
             return d;
-        }
-
-        internal static string ToJson(object node)
-        {
-            if (node == null)
-            {
-                return null;
-            }
-            var options = new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-            using (var stream = new MemoryStream())
-            {
-                using (var writer = new Utf8JsonWriter(stream, options))
-                {
-                    Write(writer, node);
-                }
-                return Encoding.UTF8.GetString(stream.ToArray());
-            }
-        }
-
-        private static void Write(Utf8JsonWriter writer, object node)
-        {
-            var children = node as SortedDictionary<string, object>;
-            if (children != null)
-            {
-                bool isArray = IsArray(children);
-                if (isArray)
-                {
-                    writer.WriteStartArray();
-                }
-                else
-                {
-                    writer.WriteStartObject();
-                }
-                foreach (var pair in children)
-                {
-                    if (!isArray)
-                    {
-                        writer.WritePropertyName(pair.Key);
-                    }
-                    Write(writer, pair.Value);
-                }
-                if (isArray)
-                {
-                    writer.WriteEndArray();
-                }
-                else
-                {
-                    writer.WriteEndObject();
-                }
-            }
-            else if (node is long)
-            {
-                writer.WriteNumberValue((long)node);
-            }
-            else if (node is double)
-            {
-                writer.WriteNumberValue((double)node);
-            }
-            else if (node is bool)
-            {
-                writer.WriteBooleanValue((bool)node);
-            }
-            else
-            {
-                writer.WriteStringValue((string)node);
-            }
         }
     }
 }

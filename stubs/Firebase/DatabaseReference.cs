@@ -16,24 +16,14 @@ namespace Firebase.Database
             this.path = path;
         }
 
-        internal string PathKey
-        {
-            get { return path.Length == 0 ? null : path[path.Length - 1]; }
-        }
-
         public Task<DataSnapshot> GetValueAsync()
         {
-            return Task.FromResult(new DataSnapshot(PathKey, DataTree.Copy(database.Get(path))));
+            return Task.FromResult(new DataSnapshot(DataTree.Copy(database.Get(path))));
         }
 
         // Children always come back in key order; the ordering child isn't used beyond that.
         public Query OrderByChild(string path)
         {
-            if (string.IsNullOrEmpty(path))
-            {
-                throw new DatabaseException("OrderByChild needs a non-empty path.");
-            }
-            DataTree.SplitPath(path);
             return new Query(database, this.path);
         }
     }
@@ -43,11 +33,6 @@ namespace Firebase.Database
         internal DatabaseReference(FirebaseDatabase database, string[] path)
             : base(database, path)
         {
-        }
-
-        public string Key
-        {
-            get { return PathKey; }
         }
 
         public DatabaseReference Child(string pathString)

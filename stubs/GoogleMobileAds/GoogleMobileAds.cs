@@ -74,7 +74,6 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize("Banner");
         public static readonly AdSize SmartBanner = new AdSize("SmartBanner");
 
         private readonly string name;
@@ -164,21 +163,6 @@ namespace GoogleMobileAds.Api
             this.templateId = templateId;
         }
 
-        public string GetCustomTemplateId()
-        {
-            return templateId;
-        }
-
-        public string GetText(string assetName)
-        {
-            return "Ad";
-        }
-
-        public Texture2D GetTexture2D(string assetName)
-        {
-            return new Texture2D(50, 50);
-        }
-
         public void RecordImpression(string assetName)
         {
             AdLog.Log.Add("native impression " + templateId + " " + assetName);
@@ -198,25 +182,11 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<CustomNativeEventArgs> OnCustomNativeTemplateAdLoaded;
 
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-
         public void LoadAd(AdRequest request)
         {
             AdLog.Log.Add("native requested " + adUnitId + " " + templateId);
             AdLog.Later(() =>
             {
-                if (string.IsNullOrEmpty(templateId))
-                {
-                    AdLog.Log.Add("native failed " + adUnitId);
-                    EventHandler<AdFailedToLoadEventArgs> failed = OnAdFailedToLoad;
-                    if (failed != null)
-                    {
-                        var error = new AdFailedToLoadEventArgs();
-                        error.Message = "No custom native template requested";
-                        failed(this, error);
-                    }
-                    return;
-                }
                 AdLog.Log.Add("native loaded " + adUnitId + " " + templateId);
                 UnityEngine.Debug.Log("[Admob] native ad loaded");
                 EventHandler<CustomNativeEventArgs> loaded = OnCustomNativeTemplateAdLoaded;

@@ -11,11 +11,6 @@ public static class PhotonNetwork
         get { return PhotonWorld.Connected; }
     }
 
-    public static bool insideLobby
-    {
-        get { return false; }
-    }
-
     public static bool inRoom
     {
         get { return PhotonWorld.LocalRoom != null; }

@@ -8,10 +8,6 @@ namespace Photon
         {
         }
 
-        public virtual void OnJoinedLobby()
-        {
-        }
-
         public virtual void OnJoinedRoom()
         {
         }

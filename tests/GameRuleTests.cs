@@ -79,8 +79,7 @@ public class GameRuleTests
 
         Weapon gun = Player.Instance.randomRayWeapon;
         gun.StopFire();
-        Circle circle = TrashMan.spawn("Circle", new Vector3(0, 5, 0)).GetComponent<Circle>();
-        circle.Config(0, 49, Orbit.D, 1, false);
+        Circle circle = Host.DropCircle(0, 5, 0, 49);
         float start = circle.hp;
         circle.OnGetHit(gun);
         float single = start - circle.hp;

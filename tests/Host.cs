@@ -60,4 +60,16 @@ public static class Host
         Start("Game");
         Wait(2.2f);
     }
+
+    // A circle of that type, dropped straight down from (x, y).
+    public static Circle DropCircle(float x, float y, float speed, int type)
+    {
+        Circle circle = null;
+        EngineLoop.Do(() =>
+        {
+            circle = TrashMan.spawn("Circle", new Vector3(x, y, 0)).GetComponent<Circle>();
+            circle.Config(speed, type, Orbit.D, 1, false);
+        });
+        return circle;
+    }
 }

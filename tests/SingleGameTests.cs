@@ -5,17 +5,6 @@ using Xunit;
 
 public class SingleGameTests
 {
-    private static Circle DropCircle(float x, float y, float speed, int type)
-    {
-        Circle circle = null;
-        EngineLoop.Do(() =>
-        {
-            circle = TrashMan.spawn("Circle", new Vector3(x, y, 0)).GetComponent<Circle>();
-            circle.Config(speed, type, Orbit.D, 1, false);
-        });
-        return circle;
-    }
-
     [Fact]
     public void StartCountsDownWithTimeFrozenThenPlays()
     {
@@ -75,7 +64,7 @@ public class SingleGameTests
         CircleSpawner.Instance.StopSpawn();
         var background = Object.FindObjectOfType<Background>().GetComponent<tk2dSprite>();
         Color before = background.color;
-        Circle circle = DropCircle(0, 2, 0, 20);
+        Circle circle = Host.DropCircle(0, 2, 0, 20);
         float initHP = circle.hp;
         Host.Wait(2f);
         Assert.InRange(circle.hp, 2, initHP - 1);
@@ -129,7 +118,7 @@ public class SingleGameTests
         foreach (BonusType type in System.Enum.GetValues(typeof(BonusType)))
         {
             if (type == BonusType.None || type == BonusType.Weapon) continue;
-            DropCircle(0, 9, 1, 49);
+            Host.DropCircle(0, 9, 1, 49);
             EngineLoop.Do(() => player.ApplyBonus(type));
             Host.Wait(0.2f);
             Assert.Equal(type, player.bonusType);
@@ -147,7 +136,7 @@ public class SingleGameTests
         Player player = Player.Instance;
         player.randomRayWeapon.StopFire();
         player.hp = 20;
-        Circle circle = DropCircle(player.transform.position.x, player.transform.position.y + 1.2f, 2, 3);
+        Circle circle = Host.DropCircle(player.transform.position.x, player.transform.position.y + 1.2f, 2, 3);
         float damage = circle.hp;
         Host.Wait(0.8f);
         Assert.Equal(20 - damage, player.hp);
@@ -163,7 +152,7 @@ public class SingleGameTests
         Host.StartSingleGame();
         CircleSpawner.Instance.StopSpawn();
         Transform player = Player.Instance.transform;
-        DropCircle(0, -5, 3, 49);
+        Host.DropCircle(0, -5, 3, 49);
         Host.Wait(1f);
         Assert.False(player.gameObject.activeSelf);
         Assert.True(Host.Find("SavePopup").activeSelf);
@@ -176,7 +165,7 @@ public class SingleGameTests
         Assert.Equal(1f, Time.timeScale);
         Host.Wait(3.5f);
 
-        DropCircle(0, -4, 3, 49);
+        Host.DropCircle(0, -4, 3, 49);
         Host.Wait(3.5f);
         Assert.Null(Host.Find("SavePopup"));
         Assert.True(Host.Find("EndlessEndGamePopup").activeSelf);
@@ -188,7 +177,7 @@ public class SingleGameTests
         Host.StartSingleGame();
         CircleSpawner.Instance.StopSpawn();
         EngineLoop.Do(() => GameManager.Instance.AddScore(7));
-        DropCircle(0, -5, 3, 49);
+        Host.DropCircle(0, -5, 3, 49);
         Host.Wait(7f);
         string score = PopupSystem.Instance.Score.ToString();
         Assert.Equal(1f, Time.timeScale);
@@ -202,7 +191,7 @@ public class SingleGameTests
         Assert.Equal(1f, Player.Instance.hp);
         Host.Wait(2.2f);
         Host.Wait(1f);
-        DropCircle(0, -5, 3, 49);
+        Host.DropCircle(0, -5, 3, 49);
         Host.Wait(1f);
         Host.Click("SavePopup", "OnCloseClick");
         Assert.NotEqual(score, Host.Text("EndlessEndGamePopup/Score"));

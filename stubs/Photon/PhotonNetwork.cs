@@ -120,14 +120,7 @@ public static class PhotonNetwork
             CreateAndJoin(roomName, roomOptions);
             return true;
         }
-        object[] codeAndMsg = PhotonWorld.CheckJoin(target);
-        if (codeAndMsg != null)
-        {
-            PhotonWorld.EnqueueCallback(b => b.OnPhotonJoinRoomFailed(codeAndMsg));
-            return true;
-        }
-        Join(target);
-        return true;
+        return JoinRoom(roomName);
     }
 
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)

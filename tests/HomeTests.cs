@@ -194,14 +194,17 @@ public class HomeTests : IDisposable
         int done = 0;
         foreach (int score in new[] { 100, 150, 120 })
         {
-            db.AddOrUpdateTopUser("a", "A", "ua", string.Empty, score, () => done++);
+            EngineLoop.Do(() => db.AddOrUpdateTopUser("a", "A", "ua", string.Empty, score, () => done++));
         }
         Host.Wait(0.05f);
         Assert.Equal(new long[] { 150 }, TopScores());
         Assert.Equal(150, PopupSystem.Instance.BestScore);
         Seed(Full);
-        db.AddOrUpdateTopUser("n", "N", "un", string.Empty, 50, () => done++);
-        db.AddOrUpdateTopUser("m", "M", "um", string.Empty, 45, () => done++);
+        EngineLoop.Do(() =>
+        {
+            db.AddOrUpdateTopUser("n", "N", "un", string.Empty, 50, () => done++);
+            db.AddOrUpdateTopUser("m", "M", "um", string.Empty, 45, () => done++);
+        });
         Host.Wait(0.05f);
         Assert.Equal(30, TopScores().Count);
         Assert.DoesNotContain(40L, TopScores());

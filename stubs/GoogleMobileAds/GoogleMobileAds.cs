@@ -40,17 +40,6 @@ namespace GoogleMobileAds.Api
     public static class AdLog
     {
         public static List<string> Log = new List<string>();
-
-        internal static void Later(Action action)
-        {
-            Action handler = null;
-            handler = () =>
-            {
-                EngineLoop.Frame -= handler;
-                action();
-            };
-            EngineLoop.Frame += handler;
-        }
     }
 
     public class AdRequest
@@ -185,7 +174,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request)
         {
             AdLog.Log.Add("native requested " + adUnitId + " " + templateId);
-            AdLog.Later(() =>
+            EngineLoop.NextFrame(() =>
             {
                 AdLog.Log.Add("native loaded " + adUnitId + " " + templateId);
                 UnityEngine.Debug.Log("[Admob] native ad loaded");

@@ -64,13 +64,7 @@ namespace UnityEngine.Advertisements
             {
                 return;
             }
-            Action handler = null;
-            handler = () =>
-            {
-                EngineLoop.Frame -= handler;
-                callback(result);
-            };
-            EngineLoop.Frame += handler;
+            EngineLoop.NextFrame(() => callback(result));
         }
     }
 }

@@ -18,6 +18,18 @@ namespace UnityEngine
         // Raised once a frame after Update, Invokes and coroutines.
         public static event Action Frame;
 
+        // Runs an action once, at the next Frame event (service stand-ins answer a frame later).
+        internal static void NextFrame(Action action)
+        {
+            Action handler = null;
+            handler = () =>
+            {
+                Frame -= handler;
+                action();
+            };
+            Frame += handler;
+        }
+
         // Errors logged by scripts (Debug.LogError) or thrown from a message, in order.
         public static readonly List<string> Errors = new List<string>();
 

@@ -228,7 +228,7 @@ namespace UnityEngine.Purchasing
                 products.Add(new Product(d, true));
             }
             var controller = new StandInStoreController(listener, new ProductCollection(products));
-            LaterFrame.Run(() => listener.OnInitialized(controller, new StandInExtensionProvider()));
+            EngineLoop.NextFrame(() => listener.OnInitialized(controller, new StandInExtensionProvider()));
         }
     }
 
@@ -249,7 +249,7 @@ namespace UnityEngine.Purchasing
             bool paidNow = UnityPurchasing.Paid;
             string id = product != null ? product.definition.id : "(none)";
             Debug.Log("[Store] purchase of " + id + ": " + (paidNow ? "paid" : "unpaid"));
-            LaterFrame.Run(() =>
+            EngineLoop.NextFrame(() =>
             {
                 if (paidNow)
                 {
@@ -267,7 +267,7 @@ namespace UnityEngine.Purchasing
     {
         public void RestoreTransactions(Action<bool> callback)
         {
-            LaterFrame.Run(() =>
+            EngineLoop.NextFrame(() =>
             {
                 if (callback != null)
                 {
@@ -287,21 +287,6 @@ namespace UnityEngine.Purchasing
                 return (T)ext;
             }
             return default(T);
-        }
-    }
-
-    // Runs an action once on the next game frame.
-    internal static class LaterFrame
-    {
-        public static void Run(Action action)
-        {
-            Action handler = null;
-            handler = () =>
-            {
-                EngineLoop.Frame -= handler;
-                action();
-            };
-            EngineLoop.Frame += handler;
         }
     }
 }

@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -33,6 +34,8 @@ public static class Program
     public static void Main(string[] args)
     {
         UnityEngine.Random.InitState(1);
+        // The player's profile, kept from one start to the next as Unity keeps PlayerPrefs.
+        PlayerPrefs.UseFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "circle-shooter", "PlayerPrefs.json"));
         Scenes.Register();
         PhotonRemotePeer.EventReceived += (code, content) => Console.WriteLine("[peer] received " + (GEventCode)code + " " + Describe(content));
         SceneManager.LoadScene("Home");

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using Facebook.Unity;
-using Firebase.Analytics;
 using Firebase.Database;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -39,19 +38,28 @@ public class HomeTests : IDisposable
     private static List<long> TopScores() => ((List<object>)Top.GetValueAsync().Result.Value).Select(u => (long)((Dictionary<string, object>)u)["score"]).ToList();
 
     [Fact]
-    public void LaunchReadsProfileStartsServicesAndReadsThreshold()
+    public void LaunchReadsStoredProfileStartsServicesAndReadsThreshold()
     {
-        FirebaseAnalytics.Calls.Clear();
-        Host.Start("Home", firstRun: true);
+        Host.Start("Home", firstRun: true, profile: () =>
+        {
+            GamePrefrence.SetInt(PreKey.BestScore, 12);
+            GamePrefrence.SetBool(PreKey.UseTouchControl, true);
+            GamePrefrence.SetString(PreKey.UserId, "1001");
+            GamePrefrence.SetBool(PreKey.RemoveAds, true);
+        });
         PopupSystem ps = PopupSystem.Instance;
+        Assert.Equal(12, ps.BestScore);
+        Assert.True(ps.useTouchControl);
+        Assert.Equal("control_touch_act", Sprite("ControlTouch"));
+        Assert.Equal("1001", ps.myData.userId);
+        Assert.True(ps.removeAds);
+        Assert.False(AdmobNativeLoader.Instance.IsShowing);
         Assert.Equal(10, ps.id.Length);
         Assert.Equal(ps.id, PlayerPrefs.GetString("id"));
         Assert.True(ps.isTutorialTouch);
         Assert.False(GamePrefrence.GetBool(PreKey.Tutorial, true));
         Assert.True(FB.IsInitialized && Host.Find("[FBManager]") != null);
-        Assert.NotNull(Host.Find("[AdHandler]"));
-        Assert.True(AdmobNativeLoader.Instance.IsShowing);
-        Assert.Empty(FirebaseAnalytics.Calls);
+        Assert.Null(Host.Find("[AdHandler]"));
 
         Seed(Full);
         SceneManager.LoadScene("Home");

@@ -12,7 +12,8 @@ using Xunit;
 // Starts a scene afresh the way the example does, with every stand-in back at its start.
 public static class Host
 {
-    public static void Start(string scene, bool firstRun = false)
+    // profile sets the stored PlayerPrefs the game finds at its start.
+    public static void Start(string scene, bool firstRun = false, System.Action profile = null)
     {
         DOTween.KillAll();
         EngineLoop.Reset();
@@ -21,6 +22,7 @@ public static class Host
         {
             GamePrefrence.SetBool(PreKey.Tutorial, false);
         }
+        profile?.Invoke();
         if (SoundManager.IsMuteAll)
         {
             SoundManager.ToggleAll();

@@ -42,17 +42,39 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private static string file;
 
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static void SetString(string key, string value) => values[key] = value;
-        public static void SetInt(string key, int value) => values[key] = value;
-        public static void SetFloat(string key, float value) => values[key] = value;
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
-        public static void DeleteAll() => values.Clear();
-        public static void Save() { }
+        public static void SetString(string key, string value) => Store(key, value);
+        public static void SetInt(string key, int value) => Store(key, value);
+
+        public static void DeleteAll()
+        {
+            values.Clear();
+            Store(null, null);
+        }
+
+        // Stand-in: the host names a file that keeps the values from one start to the next; without
+        // one they stay in memory.
+        public static void UseFile(string path)
+        {
+            file = path;
+            values.Clear();
+            if (!File.Exists(path)) return;
+            foreach (KeyValuePair<string, JsonElement> e in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path)))
+            {
+                values[e.Key] = e.Value.ValueKind == JsonValueKind.Number ? e.Value.GetInt32() : (object)e.Value.GetString();
+            }
+        }
+
+        private static void Store(string key, object value)
+        {
+            if (key != null) values[key] = value;
+            if (file == null) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, JsonSerializer.Serialize(values));
+        }
     }
 
     public enum KeyCode { None, Escape, Space, Return }

@@ -222,12 +222,15 @@ public static class Program
         return text.Length > 60 ? text.Substring(0, 40) + "... (" + text.Split(';').Length + " entries)" : text;
     }
 
+    // The clips that the game's sound sources are playing.
+    public static string[] Sounds() => SoundManager.Instance.gameObject.GetComponents().OfType<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name).ToArray();
+
     public static void PrintScreen()
     {
         var sb = new StringBuilder();
-        sb.AppendFormat(CultureInfo.InvariantCulture, "== {0}  time {1:F1}s  timeScale {2}  music {3}{4}{5}\n",
-            SceneManager.GetActiveScene().name, Time.realtimeSinceStartup, Time.timeScale, SoundManager.Instance.CurrentMusic ?? "none",
-            SoundManager.IsMuteAll ? "  (muted)" : string.Empty, string.Concat(SoundManager.Instance.LoopingSfx.Select(clip => "  loop " + clip)));
+        sb.AppendFormat(CultureInfo.InvariantCulture, "== {0}  time {1:F1}s  timeScale {2}  playing {3}{4}\n",
+            SceneManager.GetActiveScene().name, Time.realtimeSinceStartup, Time.timeScale, string.Join(", ", Sounds().DefaultIfEmpty("none")),
+            SoundManager.IsMuteAll ? "  (muted)" : string.Empty);
         Player player = UnityEngine.Object.FindObjectOfType<Player>();
         if (player != null)
         {

@@ -341,6 +341,7 @@ public static class Scenes
         Purchaser purchaser = home.AddComponent<Purchaser>();
         purchaser.kProductIDConsumable = new string[0];
         home.AddComponent<Home>().purchaser = purchaser;
+        Obj("AlriRelAnalytic").AddComponent<AlriRelAnalytic>();
 
         ControlToggle toggle = Obj("ControlToggle").AddComponent<ControlToggle>();
         toggle.ControlDrag = Sprite("ControlDrag", toggle.transform);

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Shakes the camera it sits on around its resting local position, by up to magnitude units, for
-/// duration seconds of game time. A new call replaces the running shake.
+/// duration seconds of game time, holding still while time is frozen. A new call replaces the
+/// running shake.
 /// </summary>
 public class CameraShake : MonoBehaviour
 {
@@ -32,7 +33,7 @@ public class CameraShake : MonoBehaviour
 
     private void Update()
     {
-        if (remainTime <= 0)
+        if (remainTime <= 0 || Time.deltaTime == 0)
         {
             return;
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -11,22 +12,12 @@ using UnityEngine;
 public class LevelGenerator
 {
     /// <summary>
-    /// Hit points by circle type, rising from 1 to 1500.
+    /// Hit points by circle type, from 1 to 50, so none is above the table's length
+    /// (Circle.ChangeColor's range).
     /// </summary>
-    public static readonly int[] CIRCLE_HP = BuildCircleHP(50, 1500);
+    public static readonly int[] CIRCLE_HP = Enumerable.Range(1, 50).ToArray();
 
     public LevelData levelData;
-
-    private static int[] BuildCircleHP(int count, int maxHP)
-    {
-        var hp = new int[count];
-        for (int i = 0; i < count; i++)
-        {
-            float t = (float)i / (count - 1);
-            hp[i] = 1 + i + Mathf.RoundToInt((maxHP - count) * t * t);
-        }
-        return hp;
-    }
 
     public void GenerateLevelData(int count)
     {

@@ -182,6 +182,7 @@ public class Player : MonoBehaviour
                 CheckToKillSequenceTween(sawSequence);
                 saw.SetActive(false);
                 coolDown.Stop();
+                SoundManager.Instance.StopSfx("saw");
                 break;
             case BonusType.MagicCircle:
                 CheckToKillSequenceTween(bombCircleSequence);

@@ -2,21 +2,17 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Plays sound effects and music by clip name. The clips are blank placeholders, so playing keeps
-/// only the state: which music runs, which effects loop, and whether everything is muted.
+/// Plays sound effects and music by clip name, loading the clips from Resources. Music loops on a
+/// source of its own, a one-shot effect plays on the effects source, and a looping effect gets a
+/// source that StopSfx stops. While everything is muted, no effect starts.
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
     private static SoundManager mInstance;
     private static bool isMuteAll;
-    private readonly HashSet<string> loopingSfx = new HashSet<string>();
-
-    public string CurrentMusic { get; private set; }
-
-    public IEnumerable<string> LoopingSfx
-    {
-        get { return loopingSfx; }
-    }
+    private AudioSource musicSource;
+    private AudioSource sfxSource;
+    private readonly Dictionary<string, AudioSource> loopingSources = new Dictionary<string, AudioSource>();
 
     public static SoundManager Instance
     {
@@ -42,6 +38,13 @@ public class SoundManager : MonoBehaviour
         isMuteAll = !isMuteAll;
     }
 
+    private void Awake()
+    {
+        musicSource = gameObject.AddComponent<AudioSource>();
+        musicSource.loop = true;
+        sfxSource = gameObject.AddComponent<AudioSource>();
+    }
+
     public void PlaySfx(string clipName)
     {
         PlaySfx(clipName, false);
@@ -53,24 +56,42 @@ public class SoundManager : MonoBehaviour
         {
             return;
         }
-        if (loop)
+        if (!loop)
         {
-            loopingSfx.Add(clipName);
+            sfxSource.PlayOneShot(Resources.Load<AudioClip>(clipName));
+            return;
+        }
+        AudioSource source;
+        if (!loopingSources.TryGetValue(clipName, out source))
+        {
+            source = gameObject.AddComponent<AudioSource>();
+            source.clip = Resources.Load<AudioClip>(clipName);
+            source.loop = true;
+            loopingSources[clipName] = source;
+        }
+        if (!source.isPlaying)
+        {
+            source.Play();
         }
     }
 
     public void StopSfx(string clipName)
     {
-        loopingSfx.Remove(clipName);
+        AudioSource source;
+        if (loopingSources.TryGetValue(clipName, out source))
+        {
+            source.Stop();
+        }
     }
 
     public void PlayMusic(string clipName)
     {
-        CurrentMusic = clipName;
+        musicSource.clip = Resources.Load<AudioClip>(clipName);
+        musicSource.Play();
     }
 
     public void StopMusic()
     {
-        CurrentMusic = null;
+        musicSource.Stop();
     }
 }

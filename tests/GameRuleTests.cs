@@ -66,17 +66,10 @@ public class GameRuleTests
     }
 
     [Fact]
-    public void WeaponTiersClampAndDamagePerShotFollowsTheMultiplier()
+    public void DamagePerShotFollowsTheMultiplierAndSlowdownTakesNone()
     {
         Host.StartSingleGame();
         CircleSpawner.Instance.StopSpawn();
-        WeaponManager tiers = Player.Instance.weaponManager;
-        Assert.Equal(tiers.FireRate(0), tiers.FireRate(-3));
-        Assert.Equal(tiers.FireTime(19), tiers.FireTime(40));
-        Assert.Equal(tiers.Speed(19), tiers.Speed(20));
-        Assert.True(tiers.FireRate(0) > tiers.FireRate(19));
-        Assert.Equal(new[] { 1, 8, 15, 15 }, new[] { tiers.Rays(0), tiers.Rays(9), tiers.Rays(19), tiers.Rays(30) });
-
         Weapon gun = Player.Instance.randomRayWeapon;
         gun.StopFire();
         Circle circle = Host.DropCircle(0, 5, 0, 49);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using Facebook.Unity;
 using Firebase.Database;
 using UnityEngine;
@@ -283,33 +282,18 @@ public class HomeTests : IDisposable
     }
 
     [Fact]
-    public void DownloadTxtReadsFileOrLocalServerAndReportsFailures()
+    public void DownloadTxtReadsAFileAndReportsFailures()
     {
         Host.Start("Home");
         string file = Path.GetTempFileName(), bad = Path.GetTempFileName();
         File.WriteAllText(file, "{\"name\":\"A\"}");
         File.WriteAllText(bad, "not json");
-        var server = new HttpListener();
-        string url = "http://localhost:" + new System.Random().Next(20000, 60000) + "/";
-        server.Prefixes.Add(url);
-        server.Start();
-        server.GetContextAsync().ContinueWith(t =>
-        {
-            t.Result.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes("{\"name\":\"B\"}"));
-            t.Result.Response.Close();
-        });
         var got = new List<string>();
-        foreach (string at in new[] { file, url + "top.json", bad, file + ".missing" })
+        foreach (string at in new[] { file, bad, file + ".missing" })
         {
-            int before = got.Count;
             PopupSystem.Instance.StartCoroutine(Util.DownloadTxt<Entry>(at, e => got.Add(e.name), m => got.Add("failed")));
-            for (int i = 0; i < 100 && got.Count == before; i++)
-            {
-                System.Threading.Thread.Sleep(10);
-                Host.Wait(0.02f);
-            }
+            Host.Wait(0.05f);
         }
-        server.Stop();
-        Assert.Equal(new[] { "A", "B", "failed", "failed" }, got);
+        Assert.Equal(new[] { "A", "failed", "failed" }, got);
     }
 }

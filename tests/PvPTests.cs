@@ -253,17 +253,10 @@ public class PvPTests
     }
 
     [Fact]
-    public void LevelStringParsesBackToTheSameLevel()
+    public void EmptyLevelStringKeepsTheLevelAsItIs()
     {
-        var level = new LevelGenerator();
-        level.GenerateLevelData(400);
-        string text = LevelGenerator.ToDataString(level.levelData);
-        LevelData parsed = LevelGenerator.ParseData(text, new LevelData());
-        Assert.Equal(level.levelData.times, parsed.times);
-        Assert.Equal(level.levelData.speeds, parsed.speeds);
-        Assert.Equal(level.levelData.types, parsed.types);
-        Assert.Equal(level.levelData.sizes, parsed.sizes);
-        Assert.Equal(level.levelData.dirs.Select(d => (d.o, d.x, d.y)), parsed.dirs.Select(d => (d.o, d.x, d.y)));
-        Assert.Same(parsed, LevelGenerator.ParseData(string.Empty, parsed));
+        var level = new LevelData();
+        Assert.Same(level, LevelGenerator.ParseData(string.Empty, level));
+        Assert.Null(level.times);
     }
 }

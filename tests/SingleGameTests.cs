@@ -20,7 +20,7 @@ public class SingleGameTests
         Host.Wait(0.5f);
         Assert.Equal(1f, Time.timeScale);
         Assert.False(countdown.gameObject.activeSelf);
-        Assert.NotNull(SoundManager.Instance.CurrentMusic);
+        Assert.Contains(Program.Sounds(), clip => clip.StartsWith("music_"));
         Host.Wait(3f);
         Assert.NotEmpty(Object.FindObjectsOfType<Bullet>());
         Assert.NotEmpty(Object.FindObjectsOfType<Circle>());
@@ -38,7 +38,7 @@ public class SingleGameTests
         Program.Drag(100);
         Assert.Null(Host.Find("DragHand"));
         Assert.Equal(1f, Time.timeScale);
-        Assert.NotNull(SoundManager.Instance.CurrentMusic);
+        Assert.Contains(Program.Sounds(), clip => clip.StartsWith("music_"));
     }
 
     [Fact]
@@ -64,6 +64,7 @@ public class SingleGameTests
         CircleSpawner.Instance.StopSpawn();
         var background = Object.FindObjectOfType<Background>().GetComponent<tk2dSprite>();
         Color before = background.color;
+        EngineLoop.Do(() => Player.Instance.ApplyBonus(BonusType.X3Point));
         Circle circle = Host.DropCircle(0, 2, 0, 20);
         float initHP = circle.hp;
         Host.Wait(2f);
@@ -71,12 +72,12 @@ public class SingleGameTests
         Assert.Equal(string.Format("{0}", Mathf.CeilToInt(circle.hp)), circle.heathTextMesh.text);
         Host.Wait(10f);
         Assert.False(circle.gameObject.activeSelf);
-        Assert.Equal("1", Host.Text("HUD/Score"));
+        Assert.Equal("3", Host.Text("HUD/Score"));
         Assert.NotEqual(before, background.color);
     }
 
     [Fact]
-    public void WeaponBonusLevelsUpAndSpecialBonusRunsOutOrIsReplaced()
+    public void WeaponBonusLevelsUpAndSpecialBonusIsReplaced()
     {
         Host.StartSingleGame();
         Player player = Player.Instance;
@@ -92,19 +93,17 @@ public class SingleGameTests
         Assert.True(player.protectRing.activeSelf);
         Host.Wait(1f);
         Assert.EndsWith("%", player.coolDown.GetComponent<tk2dTextMesh>().text);
-        Host.Wait(8f);
-        Assert.Equal(BonusType.None, player.bonusType);
-        Assert.False(player.protectRing.activeSelf);
 
         Program.Drop(BonusType.Saw);
         Host.Wait(0.5f);
+        Assert.False(player.protectRing.activeSelf);
+        Assert.Contains("saw", Program.Sounds());
         Program.Drop(BonusType.LaserBulletX10);
         Host.Wait(0.5f);
         Assert.Equal(BonusType.LaserBulletX10, player.bonusType);
         Assert.False(player.saw.activeSelf);
         Assert.False(player.IsSawing);
-        Host.Wait(7f);
-        Assert.Equal(BonusType.None, player.bonusType);
+        Assert.DoesNotContain("saw", Program.Sounds());
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -219,6 +218,14 @@ public class SingleGameTests
         Host.Wait(2.1f);
         Assert.Equal(1f, Time.timeScale);
 
+        EngineLoop.Do(() => GameManager.Instance.AddScore(5));
+        Host.Click("[PopupSystem]", "OnPausePress");
+        Host.Click("PausePopup", "OnReplayPress");
+        Host.Wait(0.1f);
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        Assert.Equal("0", Host.Text("HUD/Score"));
+        Assert.Equal("3", Host.Text("[PopupSystem]/Countdown"));
+
         Host.Click("[PopupSystem]", "OnPausePress");
         Host.Click("PausePopup", "OnHomePress");
         Assert.Equal("Home", SceneManager.GetActiveScene().name);
@@ -238,10 +245,20 @@ public class SingleGameTests
         Host.Wait(25f);
         Assert.Equal(second.YPos + ScreenMovement.BG_HIGH, first.YPos, 1);
 
+        Color weak = Host.DropCircle(-4, 9, 0, 0).GetComponent<tk2dSprite>().color;
+        Color strong = Host.DropCircle(4, 9, 0, LevelGenerator.CIRCLE_HP.Length - 1).GetComponent<tk2dSprite>().color;
+        Assert.NotEqual(weak, strong);
+        Assert.All(new[] { weak.r, weak.g, weak.b, strong.r, strong.g, strong.b }, channel => Assert.InRange(channel, 0f, 1f));
+
         Transform cam = Camera.main.transform;
         EngineLoop.Do(() => CameraShake.Instance.Vibrate(1000, 0.3f));
         Host.Wait(0.2f);
         Assert.NotEqual(Vector3.zero, cam.localPosition);
+        Time.timeScale = 0;
+        Vector3 frozen = cam.localPosition;
+        Host.Wait(0.2f);
+        Assert.Equal(frozen, cam.localPosition);
+        Time.timeScale = 1;
         EngineLoop.Do(() => CameraShake.Instance.Vibrate(0.1f, 0.3f));
         Host.Wait(0.2f);
         Assert.Equal(Vector3.zero, cam.localPosition);

@@ -115,6 +115,22 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
     }
 
+    // Plain and silent: a clip holds no sound, and a source holds what it plays.
+    public class AudioClip : Object { }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop;
+        public bool isPlaying { get; private set; }
+
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+
+        // A silent one-shot is over as soon as it starts.
+        public void PlayOneShot(AudioClip clip) { }
+    }
+
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;

@@ -37,6 +37,9 @@ namespace UnityEngine
     public static class Resources
     {
         public static Object Load(string path) => EngineLoop.Prefab(path);
+
+        // The game's sounds are not part of this build: a clip is a silent placeholder of that name.
+        public static T Load<T>(string path) where T : AudioClip, new() => new T { name = path };
     }
 
     public static class PlayerPrefs

@@ -34,6 +34,7 @@ public static class Program
     {
         UnityEngine.Random.InitState(1);
         Scenes.Register();
+        SetPeerProfile();
         PhotonRemotePeer.EventReceived += (code, content) => Console.WriteLine("[peer] received " + (GEventCode)code + " " + Describe(content));
         SceneManager.LoadScene("Home");
         EngineLoop.Run(2 * EngineLoop.FrameTime);
@@ -175,6 +176,16 @@ public static class Program
         {
             GameObject bonus = TrashMan.spawn("Bonus", Player.Instance.transform.position + new Vector3(0, 2, 0));
             bonus.GetComponent<Bonus>().SetBonus(type);
+        });
+    }
+
+    // The remote player's profile as a new player's game sends it (PhotonManager.UpdateMyProperties):
+    // no wins or losses yet (0%, EXP 1), no best score, not signed in (no nickname or user id), on Android.
+    public static void SetPeerProfile()
+    {
+        PhotonRemotePeer.SetProperties(new Hashtable
+        {
+            { "win", 0 }, { "os", "Android" }, { "nickname", string.Empty }, { "bestScore", 0 }, { "userId", string.Empty }, { "exp", 1 }
         });
     }
 

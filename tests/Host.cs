@@ -26,6 +26,7 @@ public static class Host
             SoundManager.ToggleAll();
         }
         PhotonRemotePeer.Reset();
+        Program.SetPeerProfile();
         FirebaseDatabase.DefaultInstance.RootReference.SetRawJsonValueAsync("null");
         StandInAccount.Clear();
         FB.LogOut();

@@ -22,8 +22,6 @@ namespace DG.Tweening
 
         internal abstract float Duration { get; }
 
-        public bool IsActive() => !killed;
-
         public void Kill(bool complete = false)
         {
             if (killed) return;
@@ -160,12 +158,6 @@ namespace DG.Tweening
         {
             Color from = default(Color);
             return Add(new Tweener(duration, () => from = getter(), t => setter(Color.Lerp(from, endValue, t))));
-        }
-
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-        {
-            float from = 0f;
-            return Add(new Tweener(duration, () => from = getter(), t => setter(Mathf.Lerp(from, endValue, t))));
         }
 
         internal static T Add<T>(T tween) where T : Tween

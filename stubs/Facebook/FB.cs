@@ -146,12 +146,11 @@ namespace Facebook.Unity
 
             string id = parts[0] == "me" ? loggedInId : parts[0];
 
-            if (parts.Length == 1 && method == HttpMethod.GET)
+            if (parts.Length == 1 && method == HttpMethod.GET && id == loggedInId)
             {
-                string name = id == loggedInId ? loggedInName : "User " + id;
                 var dict = new Dictionary<string, object>();
                 dict["id"] = id;
-                dict["name"] = name;
+                dict["name"] = loggedInName;
                 return new StandInResult(null, JsonSerializer.Serialize(dict), false, dict, null);
             }
 

@@ -13,7 +13,7 @@ namespace Firebase.Database
         }
 
         // A fresh copy on every read: List<object> for "0".."n-1" nodes, else Dictionary<string, object>,
-        // long, double, string, bool, or null when missing.
+        // long, string, or null when missing.
         public object Value
         {
             get { return DataTree.ToPublic(node); }

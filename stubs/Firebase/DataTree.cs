@@ -1,38 +1,32 @@
 // Stand-in for the Firebase Realtime Database for Unity: the in-memory JSON tree behind it (conversions and key order); not the real SDK.
-using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json;
 
 namespace Firebase.Database
 {
-    // Stored nodes are null (absent), long, double, string, bool, or a SortedDictionary<string, object>
-    // of children (never empty, never holding null). Arrays are stored with keys "0".."n-1".
+    // Stored nodes are null (absent), long, string, or a SortedDictionary<string, object> of children
+    // (never empty, never holding null). Arrays are stored with keys "0".."n-1". Only what the game
+    // writes is converted: JSON and transaction values of strings, whole numbers, objects and arrays.
     internal static class DataTree
     {
-        // Firebase key order: 32-bit integer keys first (numerically), then other keys (ordinal).
+        // Firebase key order: integer keys first (numerically), then other keys (ordinal).
         internal sealed class KeyComparer : IComparer<string>
         {
             public static readonly KeyComparer Instance = new KeyComparer();
 
             public int Compare(string a, string b)
             {
-                int ia;
-                int ib;
-                bool aInt = TryIntKey(a, out ia);
-                bool bInt = TryIntKey(b, out ib);
-                if (aInt && bInt)
+                bool aInt = IsIntKey(a);
+                bool bInt = IsIntKey(b);
+                if (aInt != bInt)
                 {
-                    return ia.CompareTo(ib);
+                    return aInt ? -1 : 1;
                 }
-                if (aInt)
+                // Without leading zeros, a longer integer is a larger one.
+                if (aInt && a.Length != b.Length)
                 {
-                    return -1;
-                }
-                if (bInt)
-                {
-                    return 1;
+                    return a.Length.CompareTo(b.Length);
                 }
                 return string.CompareOrdinal(a, b);
             }
@@ -43,31 +37,21 @@ namespace Firebase.Database
             return new SortedDictionary<string, object>(KeyComparer.Instance);
         }
 
-        private static bool TryIntKey(string key, out int value)
+        // A canonical non-negative integer: digits only, no leading zero.
+        private static bool IsIntKey(string key)
         {
-            value = 0;
-            if (string.IsNullOrEmpty(key) || key.Length > 11)
+            if (key.Length == 0 || (key[0] == '0' && key.Length > 1))
             {
                 return false;
             }
-            int start = key[0] == '-' ? 1 : 0;
-            if (start == key.Length)
+            foreach (char c in key)
             {
-                return false;
-            }
-            for (int i = start; i < key.Length; i++)
-            {
-                if (key[i] < '0' || key[i] > '9')
+                if (c < '0' || c > '9')
                 {
                     return false;
                 }
             }
-            // No leading zeros and no "-0": the key must be the canonical form of the number.
-            if (!int.TryParse(key, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out value))
-            {
-                return false;
-            }
-            return value.ToString(CultureInfo.InvariantCulture) == key;
+            return true;
         }
 
         internal static string[] SplitPath(string path)
@@ -143,54 +127,33 @@ namespace Firebase.Database
             return copy;
         }
 
-        // Caller value (as set on MutableData) -> stored node.
+        // Caller value (as set on MutableData: lists of dictionaries of strings, ints and longs) -> stored node.
         internal static object FromObject(object value)
         {
-            if (value == null)
+            if (value is int)
             {
-                return null;
+                return (long)(int)value;
             }
-            if (value is string || value is bool)
-            {
-                return value;
-            }
-            if (value is int || value is long)
-            {
-                return Convert.ToInt64(value, CultureInfo.InvariantCulture);
-            }
-            if (value is double || value is float)
-            {
-                return FromDouble(Convert.ToDouble(value, CultureInfo.InvariantCulture));
-            }
-            if (value is IDictionary)
+            if (value is Dictionary<string, object>)
             {
                 var node = NewNode();
-                foreach (DictionaryEntry entry in (IDictionary)value)
+                foreach (var pair in (Dictionary<string, object>)value)
                 {
-                    AddChild(node, entry.Key as string, entry.Value, FromObject);
+                    AddChild(node, pair.Key, FromObject(pair.Value));
                 }
-                return node.Count == 0 ? null : node;
+                return NullIfEmpty(node);
             }
-            if (value is IEnumerable<KeyValuePair<string, object>>)
+            if (value is List<object>)
             {
                 var node = NewNode();
-                foreach (var pair in (IEnumerable<KeyValuePair<string, object>>)value)
-                {
-                    AddChild(node, pair.Key, pair.Value, FromObject);
-                }
-                return node.Count == 0 ? null : node;
-            }
-            if (value is IList)
-            {
-                var node = NewNode();
-                var list = (IList)value;
+                var list = (List<object>)value;
                 for (int i = 0; i < list.Count; i++)
                 {
-                    AddChild(node, i.ToString(CultureInfo.InvariantCulture), list[i], FromObject);
+                    AddChild(node, i.ToString(CultureInfo.InvariantCulture), FromObject(list[i]));
                 }
-                return node.Count == 0 ? null : node;
+                return NullIfEmpty(node);
             }
-            throw new DatabaseException("Unsupported value type: " + value.GetType().FullName);
+            return value;
         }
 
         // Parsed JSON -> stored node.
@@ -198,34 +161,18 @@ namespace Firebase.Database
         {
             switch (element.ValueKind)
             {
-                case JsonValueKind.Null:
-                    return null;
-                case JsonValueKind.True:
-                    return true;
-                case JsonValueKind.False:
-                    return false;
                 case JsonValueKind.String:
                     return element.GetString();
                 case JsonValueKind.Number:
-                    long l;
-                    if (element.TryGetInt64(out l))
-                    {
-                        return l;
-                    }
-                    double d;
-                    if (!element.TryGetDouble(out d))
-                    {
-                        throw new DatabaseException("Number out of range: " + element.GetRawText());
-                    }
-                    return FromDouble(d);
+                    return element.GetInt64();
                 case JsonValueKind.Object:
                 {
                     var node = NewNode();
                     foreach (JsonProperty property in element.EnumerateObject())
                     {
-                        AddChild(node, property.Name, property.Value, FromJsonObject);
+                        AddChild(node, property.Name, FromJson(property.Value));
                     }
-                    return node.Count == 0 ? null : node;
+                    return NullIfEmpty(node);
                 }
                 case JsonValueKind.Array:
                 {
@@ -233,40 +180,26 @@ namespace Firebase.Database
                     int i = 0;
                     foreach (JsonElement item in element.EnumerateArray())
                     {
-                        AddChild(node, i.ToString(CultureInfo.InvariantCulture), item, FromJsonObject);
+                        AddChild(node, i.ToString(CultureInfo.InvariantCulture), FromJson(item));
                         i++;
                     }
-                    return node.Count == 0 ? null : node;
+                    return NullIfEmpty(node);
                 }
             }
-            throw new DatabaseException("Unsupported JSON value.");
+            return null;
         }
 
-        private static object FromJsonObject(object element)
+        private static void AddChild(SortedDictionary<string, object> node, string key, object child)
         {
-            return FromJson((JsonElement)element);
-        }
-
-        private static void AddChild(SortedDictionary<string, object> node, string key, object value, Func<object, object> convert)
-        {
-            object child = convert(value);
-            if (child == null)
-            {
-                node.Remove(key);
-            }
-            else
+            if (child != null)
             {
                 node[key] = child;
             }
         }
 
-        private static object FromDouble(double d)
+        private static object NullIfEmpty(SortedDictionary<string, object> node)
         {
-            if (Math.Floor(d) == d && d >= -9223372036854775808.0 && d < 9223372036854775808.0)
-            {
-                return (long)d;
-            }
-            return d;
+            return node.Count == 0 ? null : node;
         }
     }
 }

@@ -65,10 +65,6 @@ namespace Firebase.Database
             {
                 return Task.FromException(new DatabaseException("Invalid JSON: " + e.Message));
             }
-            catch (DatabaseException e)
-            {
-                return Task.FromException(e);
-            }
             database.Set(path, node);
             return Task.CompletedTask;
         }

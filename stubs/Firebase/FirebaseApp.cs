@@ -7,12 +7,6 @@ namespace Firebase
     public enum DependencyStatus
     {
         Available,
-        UnavailableDisabled,
-        UnavailableInvalid,
-        UnavailableMissing,
-        UnavailablePermission,
-        UnavailableUpdating,
-        UnavailableUpdaterequired,
         UnavailableOther
     }
 
@@ -26,9 +20,6 @@ namespace Firebase
         private static readonly FirebaseApp defaultInstance = new FirebaseApp();
 
         private readonly AppOptions options = new AppOptions();
-
-        // Remembered by FirebaseEditorExtensions.SetEditorDatabaseUrl; nothing is contacted.
-        internal string EditorDatabaseUrl;
 
         private FirebaseApp()
         {

@@ -1,4 +1,5 @@
-// Stand-in for the Firebase SDK for Unity editor helpers (Firebase.Unity.Editor): only remembers the database URL; not the real SDK.
+// Stand-in for the Firebase SDK for Unity editor helpers (Firebase.Unity.Editor): setting the database URL does nothing, as the
+// in-memory database contacts no server; not the real SDK.
 using System;
 
 namespace Firebase.Unity.Editor
@@ -7,16 +8,10 @@ namespace Firebase.Unity.Editor
     {
         public static void SetEditorDatabaseUrl(FirebaseApp app, string url)
         {
-            if (app == null)
-            {
-                throw new ArgumentNullException("app");
-            }
-            app.EditorDatabaseUrl = url;
         }
 
         public static void SetEditorDatabaseUrl(FirebaseApp app, Uri url)
         {
-            SetEditorDatabaseUrl(app, url == null ? null : url.ToString());
         }
     }
 }

@@ -1,6 +1,5 @@
-// Stand-in for the Google Mobile Ads SDK for Unity (GoogleMobileAds): plain, recording; serves blank ads.
+// Stand-in for the Google Mobile Ads SDK for Unity (GoogleMobileAds): plain, printing; serves blank ads.
 using System;
-using System.Collections.Generic;
 using GoogleMobileAds.Api;
 using GoogleMobileAds.Common;
 using UnityEngine;
@@ -28,7 +27,6 @@ namespace GoogleMobileAds
     {
         public void Initialize(string appId)
         {
-            AdLog.Log.Add("initialize " + appId);
             UnityEngine.Debug.Log("[Admob] initialised");
         }
     }
@@ -36,12 +34,6 @@ namespace GoogleMobileAds
 
 namespace GoogleMobileAds.Api
 {
-    // What happened, in order.
-    public static class AdLog
-    {
-        public static List<string> Log = new List<string>();
-    }
-
     public class AdRequest
     {
         private AdRequest()
@@ -63,36 +55,22 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize SmartBanner = new AdSize("SmartBanner");
+        public static readonly AdSize SmartBanner = new AdSize();
 
-        private readonly string name;
-
-        private AdSize(string name)
+        private AdSize()
         {
-            this.name = name;
-        }
-
-        public override string ToString()
-        {
-            return name;
         }
     }
 
     public enum AdPosition
     {
-        Top,
         Bottom
     }
 
     public class BannerView
     {
-        private readonly string adUnitId;
-        private bool destroyed;
-
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            this.adUnitId = adUnitId;
-            AdLog.Log.Add("banner created " + adUnitId + " " + adSize + " " + position);
         }
 
         public bool IsShowing { get; private set; }
@@ -100,89 +78,55 @@ namespace GoogleMobileAds.Api
         // A loaded banner is shown, as the real plugin does.
         public void LoadAd(AdRequest request)
         {
-            if (destroyed)
-            {
-                return;
-            }
-            AdLog.Log.Add("banner loaded " + adUnitId);
             Show();
         }
 
         public void Show()
         {
-            if (destroyed || IsShowing)
+            if (IsShowing)
             {
                 return;
             }
             IsShowing = true;
-            AdLog.Log.Add("banner shown " + adUnitId);
             UnityEngine.Debug.Log("[Admob] banner shown");
         }
 
         public void Hide()
         {
-            if (destroyed || !IsShowing)
+            if (!IsShowing)
             {
                 return;
             }
             IsShowing = false;
-            AdLog.Log.Add("banner hidden " + adUnitId);
             UnityEngine.Debug.Log("[Admob] banner hidden");
-        }
-
-        public void Destroy()
-        {
-            if (destroyed)
-            {
-                return;
-            }
-            destroyed = true;
-            IsShowing = false;
-            AdLog.Log.Add("banner destroyed " + adUnitId);
-            UnityEngine.Debug.Log("[Admob] banner destroyed");
         }
     }
 
     public class CustomNativeTemplateAd
     {
-        private readonly string templateId;
-
-        public CustomNativeTemplateAd(string templateId)
-        {
-            this.templateId = templateId;
-        }
-
         public void RecordImpression(string assetName)
         {
-            AdLog.Log.Add("native impression " + templateId + " " + assetName);
         }
     }
 
     public class AdLoader
     {
-        private readonly string adUnitId;
-        private readonly string templateId;
-
-        private AdLoader(string adUnitId, string templateId)
+        private AdLoader()
         {
-            this.adUnitId = adUnitId;
-            this.templateId = templateId;
         }
 
         public event EventHandler<CustomNativeEventArgs> OnCustomNativeTemplateAdLoaded;
 
         public void LoadAd(AdRequest request)
         {
-            AdLog.Log.Add("native requested " + adUnitId + " " + templateId);
             EngineLoop.NextFrame(() =>
             {
-                AdLog.Log.Add("native loaded " + adUnitId + " " + templateId);
                 UnityEngine.Debug.Log("[Admob] native ad loaded");
                 EventHandler<CustomNativeEventArgs> loaded = OnCustomNativeTemplateAdLoaded;
                 if (loaded != null)
                 {
                     var args = new CustomNativeEventArgs();
-                    args.nativeAd = new CustomNativeTemplateAd(templateId);
+                    args.nativeAd = new CustomNativeTemplateAd();
                     loaded(this, args);
                 }
             });
@@ -190,23 +134,18 @@ namespace GoogleMobileAds.Api
 
         public class Builder
         {
-            private readonly string adUnitId;
-            private string templateId;
-
             public Builder(string adUnitId)
             {
-                this.adUnitId = adUnitId;
             }
 
             public Builder ForCustomNativeAd(string templateId)
             {
-                this.templateId = templateId;
                 return this;
             }
 
             public AdLoader Build()
             {
-                return new AdLoader(adUnitId, templateId);
+                return new AdLoader();
             }
         }
     }

@@ -6,11 +6,6 @@ public static class PhotonNetwork
     // Called (on a later frame) for every event the remote peer raises in the local player's room.
     public static EventCallback OnEventCall;
 
-    public static bool connected
-    {
-        get { return PhotonWorld.Connected; }
-    }
-
     public static bool inRoom
     {
         get { return PhotonWorld.LocalRoom != null; }
@@ -71,7 +66,6 @@ public static class PhotonNetwork
             return false;
         }
         PhotonWorld.Connected = true;
-        PhotonWorld.EnqueueCallback(b => b.OnConnectedToMaster());
         return true;
     }
 
@@ -150,7 +144,6 @@ public static class PhotonNetwork
         PhotonWorld.RemovePlayer(current, PhotonWorld.LocalPlayer);
         PhotonWorld.LocalRoom = null;
         PhotonWorld.LocalPlayer.ID = -1;
-        PhotonWorld.EnqueueCallback(b => b.OnLeftRoom());
         return true;
     }
 
@@ -185,11 +178,10 @@ public static class PhotonNetwork
         {
             options = new RoomOptions();
         }
-        Room created = PhotonWorld.CreateRoom(roomName, options.MaxPlayers, options.IsVisible, options.IsOpen, options.CustomRoomProperties);
+        Room created = PhotonWorld.CreateRoom(roomName, options.MaxPlayers, options.IsVisible, options.CustomRoomProperties);
         PhotonWorld.LocalPlayer.ID = PhotonWorld.LocalId;
         PhotonWorld.AddPlayer(created, PhotonWorld.LocalPlayer);
         PhotonWorld.LocalRoom = created;
-        PhotonWorld.EnqueueCallback(b => b.OnCreatedRoom());
         PhotonWorld.EnqueueCallback(b => b.OnJoinedRoom());
     }
 

@@ -10,11 +10,6 @@ public static class PhotonRemotePeer
 
     public static event Action<byte, object> EventReceived;
 
-    public static PhotonPlayer Player
-    {
-        get { return PhotonWorld.PeerPlayer; }
-    }
-
     public static bool InRoom
     {
         get { return PhotonWorld.PeerRoom != null; }
@@ -25,18 +20,13 @@ public static class PhotonRemotePeer
         get { return PhotonWorld.PeerRoom == null ? null : PhotonWorld.PeerRoom.Name; }
     }
 
-    public static bool IsMasterClient
-    {
-        get { return PhotonWorld.PeerRoom != null && PhotonWorld.PeerRoom.Master == PhotonWorld.PeerPlayer; }
-    }
-
     public static bool CreateRoom(string name, bool isVisible, byte maxPlayers, Hashtable customRoomProperties)
     {
         if (InRoom || (!string.IsNullOrEmpty(name) && PhotonWorld.FindRoom(name) != null))
         {
             return false;
         }
-        Room created = PhotonWorld.CreateRoom(name, maxPlayers, isVisible, true, customRoomProperties);
+        Room created = PhotonWorld.CreateRoom(name, maxPlayers, isVisible, customRoomProperties);
         Enter(created);
         return true;
     }
@@ -118,7 +108,7 @@ public static class PhotonRemotePeer
         }
     }
 
-    // Clears everything for a fresh start: both sides out of every room, no rooms, nothing queued, peer properties back to defaults.
+    // Clears everything for a fresh start: both sides out of every room, no rooms, nothing queued, no peer properties.
     public static void Reset()
     {
         PhotonWorld.Reset();

@@ -4,9 +4,8 @@ using ExitGames.Client.Photon;
 
 public class PhotonPlayer
 {
-    internal PhotonPlayer(bool isLocal, int id, string nickName)
+    internal PhotonPlayer(int id, string nickName)
     {
-        IsLocal = isLocal;
         ID = id;
         NickName = nickName;
         customProperties = new Hashtable();
@@ -15,8 +14,6 @@ public class PhotonPlayer
     public int ID { get; internal set; }
 
     public string NickName { get; set; }
-
-    public bool IsLocal { get; private set; }
 
     public Hashtable customProperties { get; private set; }
 
@@ -51,7 +48,6 @@ public class RoomOptions
 {
     public byte MaxPlayers;
     public bool IsVisible = true;
-    public bool IsOpen = true;
     public Hashtable CustomRoomProperties;
     public string[] CustomRoomPropertiesForLobby = new string[0];
 }
@@ -66,12 +62,11 @@ public class Room
     internal readonly List<PhotonPlayer> Players = new List<PhotonPlayer>();
     internal PhotonPlayer Master;
 
-    internal Room(string name, byte maxPlayers, bool isVisible, bool isOpen, Hashtable customProperties)
+    internal Room(string name, byte maxPlayers, bool isVisible, Hashtable customProperties)
     {
         Name = name;
         MaxPlayers = maxPlayers;
         IsVisible = isVisible;
-        IsOpen = isOpen;
         CustomProperties = new Hashtable();
         if (customProperties != null)
         {
@@ -84,16 +79,9 @@ public class Room
 
     public string Name { get; private set; }
 
-    public int PlayerCount
-    {
-        get { return Players.Count; }
-    }
-
     public byte MaxPlayers { get; private set; }
 
     public bool IsVisible { get; private set; }
-
-    public bool IsOpen { get; private set; }
 
     public Hashtable CustomProperties { get; private set; }
 

@@ -9,7 +9,6 @@ internal static class PhotonWorld
     // Photon's error codes for the operations used here.
     public const short GameIdAlreadyExists = 32766;
     public const short GameFull = 32765;
-    public const short GameClosed = 32764;
     public const short NoRandomMatchFound = 32760;
     public const short GameDoesNotExist = 32758;
 
@@ -23,8 +22,8 @@ internal static class PhotonWorld
     }
 
     public static readonly List<Room> Rooms = new List<Room>();
-    public static readonly PhotonPlayer LocalPlayer = new PhotonPlayer(true, -1, string.Empty);
-    public static readonly PhotonPlayer PeerPlayer = new PhotonPlayer(false, PeerId, "Peer");
+    public static readonly PhotonPlayer LocalPlayer = new PhotonPlayer(-1, string.Empty);
+    public static readonly PhotonPlayer PeerPlayer = new PhotonPlayer(PeerId, "Peer");
     public static Room LocalRoom;
     public static Room PeerRoom;
     public static bool Connected;
@@ -35,7 +34,6 @@ internal static class PhotonWorld
 
     static PhotonWorld()
     {
-        SetPeerDefaults();
         UnityEngine.EngineLoop.Frame += OnFrame;
     }
 
@@ -92,7 +90,7 @@ internal static class PhotonWorld
         return null;
     }
 
-    public static Room CreateRoom(string name, byte maxPlayers, bool isVisible, bool isOpen, Hashtable properties)
+    public static Room CreateRoom(string name, byte maxPlayers, bool isVisible, Hashtable properties)
     {
         if (string.IsNullOrEmpty(name))
         {
@@ -103,7 +101,7 @@ internal static class PhotonWorld
             }
             while (FindRoom(name) != null);
         }
-        Room room = new Room(name, maxPlayers, isVisible, isOpen, properties);
+        Room room = new Room(name, maxPlayers, isVisible, properties);
         Rooms.Add(room);
         return room;
     }
@@ -114,10 +112,6 @@ internal static class PhotonWorld
         if (room == null)
         {
             return new object[] { GameDoesNotExist, "Game does not exist" };
-        }
-        if (!room.IsOpen)
-        {
-            return new object[] { GameClosed, "Game closed" };
         }
         if (room.IsFull)
         {
@@ -130,7 +124,7 @@ internal static class PhotonWorld
     {
         foreach (Room room in Rooms)
         {
-            if (!room.IsVisible || !room.IsOpen || room.IsFull)
+            if (!room.IsVisible || room.IsFull)
             {
                 continue;
             }
@@ -184,16 +178,6 @@ internal static class PhotonWorld
         }
     }
 
-    public static void SetPeerDefaults()
-    {
-        PeerPlayer.customProperties.Clear();
-        PeerPlayer.customProperties["nickname"] = "Peer";
-        PeerPlayer.customProperties["win"] = 0;
-        PeerPlayer.customProperties["os"] = "Android";
-        PeerPlayer.customProperties["bestScore"] = 0;
-        PeerPlayer.customProperties["userId"] = string.Empty;
-    }
-
     public static void Reset()
     {
         queue.Clear();
@@ -203,6 +187,6 @@ internal static class PhotonWorld
         LocalPlayer.ID = -1;
         Connected = false;
         roomCounter = 0;
-        SetPeerDefaults();
+        PeerPlayer.customProperties.Clear();
     }
 }

@@ -4,19 +4,7 @@ namespace Photon
 {
     public class PunBehaviour : UnityEngine.MonoBehaviour
     {
-        public virtual void OnConnectedToMaster()
-        {
-        }
-
         public virtual void OnJoinedRoom()
-        {
-        }
-
-        public virtual void OnCreatedRoom()
-        {
-        }
-
-        public virtual void OnLeftRoom()
         {
         }
 

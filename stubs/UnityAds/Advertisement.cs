@@ -1,6 +1,5 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): ad service, plain; shows nothing and reports a set result.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Advertisements
 {
@@ -20,9 +19,6 @@ namespace UnityEngine.Advertisements
     {
         // The result every later Show reports.
         public static ShowResult NextResult = ShowResult.Finished;
-
-        // Placements shown so far, in order ("video" when none was named).
-        public static List<string> Shown = new List<string>();
 
         public static bool isInitialized { get; private set; }
 
@@ -47,15 +43,9 @@ namespace UnityEngine.Advertisements
             Show(null, null);
         }
 
-        public static void Show(string placementId)
-        {
-            Show(placementId, null);
-        }
-
         public static void Show(string placementId, ShowOptions showOptions)
         {
             string placement = string.IsNullOrEmpty(placementId) ? "video" : placementId;
-            Shown.Add(placement);
             Debug.Log("[Ads] showing " + placement);
 
             ShowResult result = NextResult;

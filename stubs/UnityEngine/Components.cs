@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's built-in components (UnityEngine): Time, Screen, the orthographic
-// Camera, renderers with bounds, 2D rigidbodies and trigger colliders, particle systems and line
-// renderers that only hold their settings. Not the real engine.
+// Camera, renderers with bounds, 2D rigidbodies and trigger colliders, and particle systems and line
+// renderers that draw nothing (they hold the colours and settings the game sets). Not the real engine.
 using System;
 
 namespace UnityEngine
@@ -32,7 +32,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         public static Camera main
@@ -74,8 +73,6 @@ namespace UnityEngine
         public Vector3 meshSize = Vector3.one;
         internal bool visible;
 
-        public bool isVisible => visible;
-
         public Bounds bounds
         {
             get
@@ -92,16 +89,10 @@ namespace UnityEngine
     {
         public Color startColor = Color.white;
         public Color endColor = Color.white;
-        public int positionCount = 2;
-        private Vector3[] positions = new Vector3[2];
 
         public void SetPosition(int index, Vector3 position)
         {
-            if (index >= positions.Length) Array.Resize(ref positions, index + 1);
-            positions[index] = position;
         }
-
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class ParticleSystem : Component
@@ -109,36 +100,21 @@ namespace UnityEngine
         public Color startColor = Color.white;
         public float emissionRate = 10f;
         public float startLifetime = 1f;
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float gravityScale;
-        public bool isKinematic;
     }
 
     public abstract class Collider2D : Behaviour
     {
         private static int nextId;
         internal readonly int id = ++nextId;
-        public bool isTrigger = true;
-        public Vector2 offset;
 
         public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
 
-        internal Vector3 Center
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return transform.position + new Vector3(offset.x * s.x, offset.y * s.y, 0f);
-            }
-        }
+        internal Vector3 Center => transform.position;
 
         internal abstract Bounds Box { get; }
 
@@ -195,10 +171,7 @@ namespace UnityEngine
         }
     }
 
-    public class BoxCollider : Behaviour
-    {
-        public Vector3 size = Vector3.one;
-    }
+    public class BoxCollider : Behaviour { }
 
     public static class Physics2D
     {

@@ -321,9 +321,9 @@ namespace UnityEngine
         }
 
         // Sends a message by name to a script, private methods included, as Unity does.
-        internal static bool Send(MonoBehaviour mb, string method, object arg)
+        internal static void Send(MonoBehaviour mb, string method, object arg)
         {
-            return Find(mb.GetType(), method, arg != null) != null && Invoke(mb, method, arg, out _);
+            Invoke(mb, method, arg, out _);
         }
 
         private static object Call(MonoBehaviour mb, string method, object arg)
@@ -408,7 +408,6 @@ namespace UnityEngine
         private static void Advance(Coroutine co)
         {
             co.resumeTime = -1f;
-            co.resumeRealtime = -1f;
             co.endOfFrame = false;
             co.waitingFor = null;
             try
@@ -428,7 +427,6 @@ namespace UnityEngine
             object wait = co.routine.Current;
             co.resumeFrame = Time.frameCount + 1;
             if (wait is WaitForSeconds ws) co.resumeTime = Time.time + ws.seconds;
-            else if (wait is WaitForSecondsRealtime wr) co.resumeRealtime = Time.realtimeSinceStartup + wr.seconds;
             else if (wait is WaitForEndOfFrame) co.endOfFrame = true;
             else if (wait is Coroutine other) co.waitingFor = other;
             else if (wait is IEnumerator nested) co.waitingFor = StartCoroutine(co.owner, nested);
@@ -444,7 +442,6 @@ namespace UnityEngine
                 else if (co.endOfFrame) ready = false;
                 else if (co.waitingFor != null) ready = co.waitingFor.done;
                 else if (co.resumeTime >= 0f) ready = Time.time >= co.resumeTime;
-                else if (co.resumeRealtime >= 0f) ready = Time.realtimeSinceStartup >= co.resumeRealtime;
                 else ready = Time.frameCount >= co.resumeFrame;
                 if (ready) Advance(co);
             }
@@ -458,12 +455,7 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => i.owner == owner && i.method == method);
+            invokes.RemoveAll(i => i.owner == owner && i.method == method);
         }
 
         private static void RunInvokes()

@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum SendMessageOptions { DontRequireReceiver }
 
     public class Object
     {
@@ -34,7 +34,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !IsNull(o);
 
         public static Object Instantiate(Object original)
         {
@@ -47,8 +46,6 @@ namespace UnityEngine
             go.name = prefab.name + "(Clone)";
             return original is Component c ? go.GetComponent(c.GetType()) : go;
         }
-
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
 
@@ -98,14 +95,7 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, true) { }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool inScene)
         {
@@ -119,7 +109,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -129,8 +118,6 @@ namespace UnityEngine
             active = value;
             EngineLoop.Refresh(this);
         }
-
-        public bool CompareTag(string t) => tag == t;
 
         public T GetComponent<T>() where T : class
         {
@@ -165,18 +152,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInChildren<T>() where T : class
-        {
-            T mine = GetComponent<T>();
-            if (mine != null) return mine;
-            foreach (Transform child in transform.children)
-            {
-                T found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return null;
-        }
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
@@ -197,23 +172,16 @@ namespace UnityEngine
             return null;
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            bool received = false;
             foreach (Component c in components.ToArray())
             {
                 if (c is MonoBehaviour mb && !mb.destroyed)
                 {
-                    received |= EngineLoop.Send(mb, methodName, value);
+                    EngineLoop.Send(mb, methodName, value);
                 }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
             }
         }
     }
@@ -227,19 +195,10 @@ namespace UnityEngine
             get => gameObject.name;
             set => gameObject.name = value;
         }
-        public string tag
-        {
-            get => gameObject.tag;
-            set => gameObject.tag = value;
-        }
 
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
         public T GetComponentInParent<T>() where T : class => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
     }
 
     public class Behaviour : Component
@@ -256,8 +215,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour) EngineLoop.Refresh(gameObject);
             }
         }
-
-        public bool isActiveAndEnabled => enabledSelf && gameObject.activeInHierarchy;
     }
 
     public class YieldInstruction { }
@@ -266,12 +223,6 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
@@ -283,7 +234,6 @@ namespace UnityEngine
         internal bool done;
         internal int resumeFrame;
         internal float resumeTime = -1f;
-        internal float resumeRealtime = -1f;
         internal bool endOfFrame;
         internal Coroutine waitingFor;
     }
@@ -297,27 +247,12 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
-
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
-
         public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time, -1f);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.AddInvoke(this, methodName, time, repeatRate);
 
-        public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
-
         public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
-
-        public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
-
-    public enum Space { World, Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -348,18 +283,7 @@ namespace UnityEngine
         }
 
         public Transform root => parentT == null ? this : parentT.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-
-        public Transform Find(string childName)
-        {
-            foreach (Transform c in children)
-            {
-                if (c.gameObject.name == childName) return c;
-            }
-            return null;
-        }
 
         public Vector3 localPosition
         {
@@ -393,21 +317,7 @@ namespace UnityEngine
             set => localRot = (parentT == null ? value.Normalized() : Quaternion.Inverse(parentT.rotation) * value.Normalized());
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get => localRot.eulerAngles;
-            set => localRot = Quaternion.Euler(value);
-        }
-
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 
@@ -418,11 +328,6 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
         }
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? rotation * translation : translation;
-        }
+        public void Translate(Vector3 translation) => position += rotation * translation;
     }
 }

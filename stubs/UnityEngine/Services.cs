@@ -1,13 +1,11 @@
 // Stand-in for the Unity engine's services (UnityEngine): scenes, Resources, PlayerPrefs (in
 // memory), Input set by the host, Application (a desktop platform; Quit and OpenURL are printed),
-// Debug (printed), Shader, blank textures, WWW (a file or http on this machine), JsonUtility and the
-// Android bridge (the share intent is printed). Not the real engine.
+// Debug (printed), Shader, blank textures, WWW (reads a file, or GETs an http(s) URL from any host),
+// JsonUtility and the Android bridge (the share intent is printed). Not the real engine.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Net.Http;
-using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 
@@ -55,19 +53,18 @@ namespace UnityEngine
         public static void Save() { }
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        private static bool mouseHeld, mousePressed, mouseReleased;
+        private static bool mouseHeld, mousePressed;
 
         public static Vector3 mousePosition { get; private set; }
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
         public static bool GetMouseButtonDown(int button) => button == 0 && mousePressed;
-        public static bool GetMouseButtonUp(int button) => button == 0 && mouseReleased;
 
         // Stand-in: the host presses a key for the next frame.
         public static void PressKey(KeyCode key) => down.Add(key);
@@ -76,7 +73,6 @@ namespace UnityEngine
         public static void SetPointer(Vector3 screenPosition, bool pressed)
         {
             mousePressed |= pressed && !mouseHeld;
-            mouseReleased |= !pressed && mouseHeld;
             mouseHeld = pressed;
             mousePosition = screenPosition;
         }
@@ -85,18 +81,16 @@ namespace UnityEngine
         {
             down.Clear();
             mousePressed = false;
-            mouseReleased = false;
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
+    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, WebGLPlayer }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
 
         // Stand-in: settable so that a host can take the network away.
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -131,7 +125,7 @@ namespace UnityEngine
         public static Shader Find(string shaderName) => new Shader { name = shaderName };
     }
 
-    public enum TextureFormat { ARGB32, RGB24, RGBA32 }
+    public enum TextureFormat { RGB24 }
 
     // A blank placeholder image.
     public class Texture2D : Object
@@ -151,64 +145,16 @@ namespace UnityEngine
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
 
-        // A PNG of the blank (black) image.
-        public byte[] EncodeToPNG()
-        {
-            var raw = new MemoryStream();
-            using (var z = new ZLibStream(raw, CompressionLevel.Fastest, true))
-            {
-                var row = new byte[1 + width * 3];
-                for (int y = 0; y < height; y++) z.Write(row, 0, row.Length);
-            }
-            var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            var header = new byte[13];
-            BigEndian(header, 0, width);
-            BigEndian(header, 4, height);
-            header[8] = 8;
-            header[9] = 2;
-            Chunk(png, "IHDR", header);
-            Chunk(png, "IDAT", raw.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        private static void BigEndian(byte[] b, int at, int v)
-        {
-            b[at] = (byte)(v >> 24);
-            b[at + 1] = (byte)(v >> 16);
-            b[at + 2] = (byte)(v >> 8);
-            b[at + 3] = (byte)v;
-        }
-
-        private static void Chunk(Stream s, string type, byte[] data)
-        {
-            var head = new byte[8];
-            BigEndian(head, 0, data.Length);
-            Encoding.ASCII.GetBytes(type, 0, 4, head, 4);
-            s.Write(head, 0, 8);
-            s.Write(data, 0, data.Length);
-            uint crc = 0xFFFFFFFF;
-            for (int i = 4; i < 8 + data.Length; i++)
-            {
-                crc ^= i < 8 ? head[i] : data[i - 8];
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-            }
-            var tail = new byte[4];
-            BigEndian(tail, 0, (int)~crc);
-            s.Write(tail, 0, 4);
-        }
+        // Not a PNG: the blank (black) picture's bytes as held, three (RGB) a pixel.
+        public byte[] EncodeToPNG() => new byte[width * height * 3];
     }
 
     public class WWWForm
     {
-        public readonly Dictionary<string, object> fields = new Dictionary<string, object>();
-
-        public void AddField(string fieldName, string value) => fields[fieldName] = value;
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) => fields[fieldName] = contents;
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { }
     }
 
-    // Reads a file (file:// or a path) at once, or an http URL on this machine in the background.
+    // Reads a file (file:// or a path) at once, or GETs an http(s) URL from any host in the background.
     public class WWW
     {
         private static readonly HttpClient client = new HttpClient();
@@ -266,7 +212,6 @@ namespace UnityEngine
         private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 
         public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
-        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
     }
 
     // The device side of Android's Java bridge: an intent's calls are kept and printed when started.

@@ -14,27 +14,16 @@ namespace UnityEngine.Purchasing
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public interface IStoreListener
@@ -71,18 +60,15 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        public ProductDefinition(string id, string storeSpecificId)
         {
             this.id = id;
             this.storeSpecificId = storeSpecificId;
-            this.type = type;
         }
 
         public string id { get; private set; }
 
         public string storeSpecificId { get; private set; }
-
-        public ProductType type { get; private set; }
     }
 
     public class Product
@@ -154,27 +140,16 @@ namespace UnityEngine.Purchasing
         public const string Name = "GooglePlay";
     }
 
-    // Store-specific ids: each Add maps an id to one or more store names.
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    // Store-specific ids, given in a collection initializer; the stand-in store reads none of them.
+    public class IDs : IEnumerable
     {
-        private readonly List<KeyValuePair<string, string>> pairs = new List<KeyValuePair<string, string>>();
-
         public void Add(string id, params string[] stores)
         {
-            foreach (string store in stores)
-            {
-                pairs.Add(new KeyValuePair<string, string>(id, store));
-            }
-        }
-
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator()
-        {
-            return pairs.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return GetEnumerator();
+            yield break;
         }
     }
 
@@ -200,7 +175,7 @@ namespace UnityEngine.Purchasing
         {
             // Adding the same id again replaces the earlier definition.
             Definitions.RemoveAll(d => d.id == id);
-            Definitions.Add(new ProductDefinition(id, id, type));
+            Definitions.Add(new ProductDefinition(id, id));
             return this;
         }
     }

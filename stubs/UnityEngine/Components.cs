@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's built-in components (UnityEngine): Time, Screen, the orthographic
-// Camera, renderers with bounds, 2D rigidbodies and trigger colliders, and particle systems and line
-// renderers that draw nothing (they hold the colours and settings the game sets). Not the real engine.
+// Camera, renderers with bounds, 2D rigidbodies and trigger colliders, silent audio sources, and
+// particle systems and line renderers that draw nothing (they hold the colours and settings the
+// game sets). Not the real engine.
 using System;
 
 namespace UnityEngine

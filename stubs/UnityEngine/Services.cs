@@ -1,7 +1,8 @@
-// Stand-in for the Unity engine's services (UnityEngine): scenes, Resources, PlayerPrefs (in
-// memory), Input set by the host, Application (a desktop platform; Quit and OpenURL are printed),
-// Debug (printed), Shader, blank textures, WWW (reads a file, or GETs an http(s) URL from any host),
-// JsonUtility and the Android bridge (the share intent is printed). Not the real engine.
+// Stand-in for the Unity engine's services (UnityEngine): scenes, Resources (the host's prefabs and
+// silent sound clips), PlayerPrefs (in memory, or in a file the host names), Input set by the host,
+// Application (a desktop platform; Quit and OpenURL are printed), Debug (printed), Shader, blank
+// textures, WWW (reads a file, or GETs an http(s) URL from any host), JsonUtility and the Android
+// bridge (the share intent is printed). Not the real engine.
 using System;
 using System.Collections.Generic;
 using System.IO;

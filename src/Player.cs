@@ -181,6 +181,7 @@ public class Player : MonoBehaviour
                 isSawBonus = false;
                 CheckToKillSequenceTween(sawSequence);
                 saw.SetActive(false);
+                mCircleCollider2D.radius = initRadius;
                 coolDown.Stop();
                 SoundManager.Instance.StopSfx("saw");
                 break;

@@ -81,6 +81,7 @@ public class SingleGameTests
     {
         Host.StartSingleGame();
         Player player = Player.Instance;
+        float startRadius = player.GetComponent<CircleCollider2D>().radius;
         Program.Drop(BonusType.Weapon);
         Host.Wait(0.5f);
         Assert.Equal(2, player.currentBulletIndex);
@@ -104,6 +105,7 @@ public class SingleGameTests
         Assert.False(player.saw.activeSelf);
         Assert.False(player.IsSawing);
         Assert.DoesNotContain("saw", Program.Sounds());
+        Assert.Equal(startRadius, player.GetComponent<CircleCollider2D>().radius);
         Assert.Empty(EngineLoop.Errors);
     }
 

@@ -61,9 +61,7 @@ public class CameraFollow : MonoBehaviour
 
             distance = (cameraPos.x - playerPos.x);
 
-            // The negative branch tests distance less than positive xMargin, so any player to the
-            // right, however close, also triggers the follow.
-            if (distance > 0 ? distance > xMargin : distance < xMargin)
+            if (distance > 0 ? distance > xMargin : distance < -xMargin)
             {
                 // Lerps with a factor scaled by deltaTime, giving exponential easing; above 1 at
                 // very low frame rates it snaps straight to the player.
@@ -71,7 +69,7 @@ public class CameraFollow : MonoBehaviour
             }
 
             distance = (cameraPos.y - playerPos.y);
-            if (distance > 0 ? distance > yMargin : distance < yMargin)
+            if (distance > 0 ? distance > yMargin : distance < -yMargin)
             {
                 targetY = Mathf.Lerp(cameraPos.y, playerPos.y, ySmooth * Time.deltaTime);
             }

@@ -221,14 +221,13 @@ public class Circle : PoolObject
 
     /// <summary>
     /// Splits 0..maxIndex into four bands, each moving one channel between 100 and 255. increment =
-    /// 155*6/maxIndex, so with maxIndex 20 it is 46 and a channel can go past 255 or under 100
-    /// within a band.
+    /// 155*4/maxIndex.
     /// </summary>
     public static Color GetColorByHPSixColorRange(int hp, int maxIndex)
     {
         int min = 100;
         int max = 255;
-        int missingValue = (max - min) * 6;
+        int missingValue = (max - min) * 4;
         int increment = missingValue / maxIndex;
         int red = min, green = max, blue = max;
 

@@ -25,9 +25,7 @@ public class Rotation : MonoBehaviour
 
     private void Update()
     {
-        // Because of the OR, the rotation also runs while disabled whenever the time scale is
-        // exactly 1.
-        if (rotationEnable || Time.timeScale == 1)
+        if (rotationEnable && Time.timeScale == 1)
         {
             // The step is per frame rather than scaled by deltaTime, so the spin rate follows the
             // frame rate.

@@ -46,6 +46,9 @@ public class SingleGameTests
     {
         Host.StartSingleGame();
         Transform player = Player.Instance.transform;
+        Program.Drag(50);
+        Host.Wait(0.5f);
+        Assert.Equal(0f, Camera.main.transform.position.x, 2);
         Program.Drag(108);
         Assert.True(player.position.x > 1f);
         Program.Drag(5000);
@@ -205,14 +208,18 @@ public class SingleGameTests
     public void PauseFreezesAndMutesThenResumesWithTheCountdown()
     {
         Host.StartSingleGame();
+        Program.Drop(BonusType.RotateBulletX2);
+        Host.Wait(0.5f);
         Host.Click("[PopupSystem]", "OnPausePress");
         Host.Click("[PopupSystem]", "OnPausePress");
         Assert.True(Host.Find("PausePopup").activeSelf);
         Assert.Equal(0f, Time.timeScale);
         Assert.True(SoundManager.IsMuteAll);
         string clock = Host.Text("HUD/Clock");
+        Quaternion motor = Player.Instance.rotateWeapon.motor.transform.localRotation;
         Host.Wait(3f);
         Assert.Equal(clock, Host.Text("HUD/Clock"));
+        Assert.Equal(motor, Player.Instance.rotateWeapon.motor.transform.localRotation);
 
         Host.Click("PausePopup", "OnResumePress");
         Assert.False(SoundManager.IsMuteAll);
@@ -249,8 +256,9 @@ public class SingleGameTests
 
         Color weak = Host.DropCircle(-4, 9, 0, 0).GetComponent<tk2dSprite>().color;
         Color strong = Host.DropCircle(4, 9, 0, LevelGenerator.CIRCLE_HP.Length - 1).GetComponent<tk2dSprite>().color;
+        Color middle = Host.DropCircle(0, 9, 0, 23).GetComponent<tk2dSprite>().color;
         Assert.NotEqual(weak, strong);
-        Assert.All(new[] { weak.r, weak.g, weak.b, strong.r, strong.g, strong.b }, channel => Assert.InRange(channel, 0f, 1f));
+        Assert.All(new[] { weak.r, weak.g, weak.b, strong.r, strong.g, strong.b, middle.r, middle.g, middle.b }, channel => Assert.InRange(channel, 0f, 1f));
 
         Transform cam = Camera.main.transform;
         EngineLoop.Do(() => CameraShake.Instance.Vibrate(1000, 0.3f));

@@ -101,8 +101,7 @@ public class AlriRelAnalytic : MonoBehaviour
 	{
 		if(IsMobilePlatform)
 		{
-	        // The value is sent under an empty parameter name.
-	        FirebaseAnalytics.LogEvent(name.ToString(), string.Empty, value);
+	        FirebaseAnalytics.LogEvent(name.ToString(), FirebaseAnalytics.ParameterValue, value);
 		}
     }
 	
@@ -110,7 +109,7 @@ public class AlriRelAnalytic : MonoBehaviour
 	{
 		if(IsMobilePlatform)
 		{
-	        FirebaseAnalytics.LogEvent(name.ToString(), string.Empty, value);
+	        FirebaseAnalytics.LogEvent(name.ToString(), FirebaseAnalytics.ParameterValue, value);
 		}
     }
 

@@ -126,7 +126,7 @@ public class AlriRelDatabase : MonoBehaviour
 		    }
 		    else if (task.IsCompleted) {
 			    DataSnapshot snapshot = task.Result;
-			    var dict = snapshot.Value as Dictionary<string, object>;
+			    var dict = snapshot.Value as Dictionary<string, object> ?? new Dictionary<string, object>();
 			    // Rank is the 1-based position in snapshot order plus the top-list size. For
 			    // example, the third entry gives 3 + 30 = 33. If the id is not found, or the read
 			    // fails, the callback is never invoked.
@@ -251,7 +251,7 @@ public class AlriRelDatabase : MonoBehaviour
 			}
 			else if (task.IsCompleted) {
 				DataSnapshot snapshot = task.Result;
-				var dict = snapshot.Value as List<object>;
+				var dict = snapshot.Value as List<object> ?? new List<object>();
 
 				if (OnReceidData != null) {
 					var arr = new int[dict.Count];

@@ -203,8 +203,9 @@ public class Bullet : PoolObject
 
     void Resize()
     {
-        // Uses the renderer's bounds, so the box matches whichever sprite is set.
-        mBoxCollider2D.size = mMeshRenderer.bounds.size;
+        // Uses the sprite's local bounds, so the box matches whichever sprite is set whatever the
+        // shot's rotation or scale.
+        mBoxCollider2D.size = mSprite.GetBounds().size;
     }
 
     public bool IsVisible()

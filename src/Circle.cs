@@ -442,10 +442,14 @@ public class Circle : PoolObject
         if (mRandomBonusType == RandomBonusType.HaveRequired)
         {
             // A guaranteed non-weapon bonus within 10 seconds of the last special bonus is turned
-            // into a weapon bonus.
+            // into a weapon bonus; one that still goes out starts the 10 seconds again.
             if (!(bonusType == BonusType.Weapon) && (Time.realtimeSinceStartup - GameManager.Instance.lastSpecialBonusSpawnTime < 10))
             {
                 bonusType = BonusType.Weapon;
+            }
+            else if (bonusType != BonusType.Weapon)
+            {
+                GameManager.Instance.LastSpecialBonusSpawnTime = Time.realtimeSinceStartup;
             }
             SpawnBonus();
         }
@@ -502,7 +506,10 @@ public class Circle : PoolObject
         centerParticleTransform.localScale = mSprite.scale * 2;
         boundaryParticle.gameObject.SetActive(active);
         centerParticle.gameObject.SetActive(active);
+        // The bonus particle keeps its own colour.
+        Color bonusColor = bonusParticle.startColor;
         SetParticleColor(IntColor.parser(0, 192, 255));
+        bonusParticle.startColor = bonusColor;
     }
 
     public void SetParticleColor(Color color)

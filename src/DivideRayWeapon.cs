@@ -8,14 +8,14 @@ public class DivideRayWeapon : Weapon
         float angleBetweenBullet = VibrateBeforeFire();
         float angleBetweenBulletMod = angleBetweenBullet / maxRays;
         int index = 1;
-        // Even counts have no centre bullet: the first pair sits at ±half a step and later pairs
-        // use a full step times the pair index.
+        // Even counts have no centre bullet: the first pair sits at ±half a step and each later
+        // pair one step further out.
         if (maxRays % 2 == 0)
         {
             for (int z = 0; z < maxRays - 1; z += 2)
             {
-                GameObject bullet1 = TrashMan.spawn("Bullet", firePos, Quaternion.Euler(0, 0, -(z == 0 ? angleBetweenBulletMod * .5f : angleBetweenBulletMod) * index));
-                GameObject bullet2 = TrashMan.spawn("Bullet", firePos, Quaternion.Euler(0, 0, (z == 0 ? angleBetweenBulletMod * .5f : angleBetweenBulletMod) * index));
+                GameObject bullet1 = TrashMan.spawn("Bullet", firePos, Quaternion.Euler(0, 0, -angleBetweenBulletMod * (index - .5f)));
+                GameObject bullet2 = TrashMan.spawn("Bullet", firePos, Quaternion.Euler(0, 0, angleBetweenBulletMod * (index - .5f)));
                 bullet1.GetComponent<Bullet>().Move(bulletSpeed, bulletSpriteID, weaponType, bulletColor);
                 bullet2.GetComponent<Bullet>().Move(bulletSpeed, bulletSpriteID, weaponType, bulletColor);
                 index++;

@@ -625,12 +625,12 @@ public class Player : MonoBehaviour
         // The countdown runs for fireRate * (maxCount - 1) seconds.
         coolDown.StartCoolDown(fireRate * (maxCount-1));
 
-        // One volley fires now and the loop fires maxCount more at fireRate intervals.
+        // One volley fires now and the loop fires maxCount - 1 more at fireRate intervals.
         seekSequence = DOTween.Sequence().AppendInterval(fireRate).AppendCallback(() =>
         {
             seekWeapon.Fire();
 
-        }).SetLoops(maxCount).OnComplete(() =>
+        }).SetLoops(maxCount - 1).OnComplete(() =>
         {
             SendBonusNoneEvent();
             bonusType = BonusType.None;
@@ -1008,6 +1008,8 @@ public class Player : MonoBehaviour
         // invulnerability.
         this.hp = beforeDeathHP;
         UpdateHeathTextMesh();
+        PopupSystem.Instance.UpdateHp(Mathf.CeilToInt(hp), false);
+        ChangeColor(hp);
         Blink(3);
     }
 

@@ -49,7 +49,7 @@ public class RotateWeapon : Weapon
         }
 
         // With an even count there is no centre bullet, so the innermost pair sits half a gap
-        // either side of the axis.
+        // either side of the axis and each later pair one gap further out.
         if (maxRays % 2 == 0)
         {
             for (int i = 0; i < maxRays - 1; i += 2)
@@ -57,9 +57,9 @@ public class RotateWeapon : Weapon
                 var q1 = mTransform.rotation;
                 // This offsets the quaternion's raw z component rather than composing a rotation,
                 // so the result stays near the intended angle only for small offsets.
-                q1.z += Mathf.Deg2Rad * -(i == 0 ? gapAngle * 0.5f : gapAngle) * idx;
+                q1.z += Mathf.Deg2Rad * -gapAngle * (idx - 0.5f);
                 var q2 = mTransform.rotation;
-                q2.z += Mathf.Deg2Rad * (i == 0 ? gapAngle * 0.5f : gapAngle) * idx;
+                q2.z += Mathf.Deg2Rad * gapAngle * (idx - 0.5f);
 
                 var bullet1 = TrashMan.spawn("Bullet", firePos, q1);
                 var bullet2 = TrashMan.spawn("Bullet", firePos, q2);

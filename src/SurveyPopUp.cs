@@ -29,9 +29,9 @@ public class SurveyPopup : MonoBehaviour
 	private void ShowNextQuestion(ref GameObject[] questions, ref int index)
 	{
 		// Lambdas cannot capture ref parameters, so the array and index are copied into locals for
-		// the delayed callback.
+		// the delayed callback; the index moves on here, so the next call shows the next question.
 		GameObject[] tempNextQuestions = questions;
-		int tempNextIndex = index;
+		int tempNextIndex = index++;
 		StartCoroutine(Util.IDelayForSecond(0.5f, () =>
 		{
 			// Hide, show, then reassign, so the next call hides the question shown here.

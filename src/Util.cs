@@ -15,7 +15,7 @@ public class Util {
 		{
 			yield return null;
 		}
-		if( null != www.text )
+		if( string.IsNullOrEmpty(www.error) )
 		{
 			try {
 				var jsonObj = JsonFx.Json.JsonReader.Deserialize<T>(www.text);
@@ -91,7 +91,7 @@ public class Util {
 		lock( syncLock )
 		{ // synchronize
 			int minInt = Mathf.CeilToInt(min);
-			int maxInt = Mathf.CeilToInt(max + 1);
+			int maxInt = Mathf.CeilToInt(max);
 			return rand.Next(minInt, maxInt) + rand.Next(0, 100) * 0.01f;
 		}
 	}

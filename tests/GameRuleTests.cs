@@ -89,4 +89,17 @@ public class GameRuleTests
         Assert.Equal(before, circle.hp);
         Assert.Equal(2f, circle.speed);
     }
+
+    [Fact]
+    public void EvenSpreadKeepsOneGapBetweenNeighbours()
+    {
+        Host.StartSingleGame();
+        CircleSpawner.Instance.StopSpawn();
+        EngineLoop.Do(() => Player.Instance.ApplyBonus(BonusType.SuperFastBullet180));
+        Host.Wait(EngineLoop.FrameTime);
+        float[] angles = Object.FindObjectsOfType<Bullet>().Where(b => b.gameObject.tag == "WeaponDivide")
+            .Select(b => Mathf.Atan2(-b.transform.up.x, b.transform.up.y) * Mathf.Rad2Deg).OrderBy(a => a).ToArray();
+        Assert.Equal(10, angles.Length);
+        Assert.All(angles.Zip(angles.Skip(1), (a, b) => b - a), gap => Assert.Equal(angles[1] - angles[0], gap, 1));
+    }
 }

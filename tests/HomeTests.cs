@@ -198,6 +198,10 @@ public class HomeTests : IDisposable
     {
         Host.Start("Home");
         AlriRelDatabase db = AlriRelDatabase.Instance;
+        List<object> empty = null;
+        EngineLoop.Do(() => db.ReadTopPlayers(list => empty = list));
+        Host.Wait(0.05f);
+        Assert.Empty(empty);
         int done = 0;
         foreach (int score in new[] { 100, 150, 120 })
         {
@@ -291,9 +295,9 @@ public class HomeTests : IDisposable
         var got = new List<string>();
         foreach (string at in new[] { file, bad, file + ".missing" })
         {
-            PopupSystem.Instance.StartCoroutine(Util.DownloadTxt<Entry>(at, e => got.Add(e.name), m => got.Add("failed")));
+            PopupSystem.Instance.StartCoroutine(Util.DownloadTxt<Entry>(at, e => got.Add(e.name), m => got.Add(m.Contains(".missing") ? "missing" : "failed")));
             Host.Wait(0.05f);
         }
-        Assert.Equal(new[] { "A", "failed", "failed" }, got);
+        Assert.Equal(new[] { "A", "failed", "missing" }, got);
     }
 }

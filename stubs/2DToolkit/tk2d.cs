@@ -24,6 +24,12 @@ public class tk2dBaseSprite : MonoBehaviour
         }
     }
 
+    // The sprite's bounds in its own (local) space.
+    public Bounds GetBounds()
+    {
+        return new Bounds(Vector3.zero, new Vector3(spriteScale.x, spriteScale.y, 0f));
+    }
+
     public void SetSprite(string newSpriteName)
     {
         spriteName = newSpriteName;

@@ -3,6 +3,8 @@ namespace Firebase.Analytics
 {
     public static class FirebaseAnalytics
     {
+        public const string ParameterValue = "value";
+
         public static void SetAnalyticsCollectionEnabled(bool enabled)
         {
         }

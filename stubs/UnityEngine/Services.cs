@@ -181,6 +181,7 @@ namespace UnityEngine
     }
 
     // Reads a file (file:// or a path) at once, or GETs an http(s) URL from any host in the background.
+    // As in Unity, text is empty, not null, when nothing came; error tells why.
     public class WWW
     {
         private static readonly HttpClient client = new HttpClient();
@@ -212,7 +213,7 @@ namespace UnityEngine
             get
             {
                 Settle();
-                return result;
+                return result ?? string.Empty;
             }
         }
 

@@ -11,7 +11,6 @@ public class Bullet : PoolObject
     private bool exploded;
     private tk2dSprite mSprite;
     private BoxCollider2D mBoxCollider2D;
-    private MeshRenderer mMeshRenderer;
 
     private bool isVisible = false;
 
@@ -21,7 +20,6 @@ public class Bullet : PoolObject
         mRigidbody2D = GetComponent<Rigidbody2D>();
         mSprite = GetComponent<tk2dSprite>();
         mBoxCollider2D = GetComponent<BoxCollider2D>();
-        mMeshRenderer = GetComponent<MeshRenderer>();
 
 
 

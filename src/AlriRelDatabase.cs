@@ -251,12 +251,12 @@ public class AlriRelDatabase : MonoBehaviour
 			}
 			else if (task.IsCompleted) {
 				DataSnapshot snapshot = task.Result;
-				var dict = snapshot.Value as List<object> ?? new List<object>();
+				var users = snapshot.Value as List<object> ?? new List<object>();
 
 				if (OnReceidData != null) {
-					var arr = new int[dict.Count];
+					var arr = new int[users.Count];
 					var index = 0;
-					foreach (var item in dict) {
+					foreach (var item in users) {
 						var user  = item as Dictionary<string, object>;
 						var score = Util.TryGetDictInt(user, SCORE);
 						arr[index] = (int)score;
@@ -265,7 +265,7 @@ public class AlriRelDatabase : MonoBehaviour
 					Array.Sort(arr);
 					var list = new List<object>();
 					for (int i = 0; i < arr.Length; i++) {
-						foreach (var item in dict) {
+						foreach (var item in users) {
 							var user = item as Dictionary<string, object>;
 							var score = Util.TryGetDictInt(user, SCORE);
 							if (score == arr[i] && !list.Contains(user)) {

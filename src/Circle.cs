@@ -23,7 +23,7 @@ public class Circle : PoolObject
     private float initSpeed;
     private float spawnRate = 0.5f;
     private float fireRateSound = 1f;
-    private float lastSlowdownPercentage;
+    private float lastSlowdownTime;
     public int typeByIndex;
     private BonusType bonusType;
     private RandomBonusType mRandomBonusType;
@@ -216,14 +216,14 @@ public class Circle : PoolObject
     /// </summary>
     public void ChangeColor()
     {
-        mSprite.color = GetColorByHPSixColorRange(Mathf.CeilToInt(hp), LevelGenerator.CIRCLE_HP.Length);
+        mSprite.color = GetColorByHPFourColorRange(Mathf.CeilToInt(hp), LevelGenerator.CIRCLE_HP.Length);
     }
 
     /// <summary>
     /// Splits 0..maxIndex into four bands, each moving one channel between 100 and 255. increment =
     /// 155*4/maxIndex.
     /// </summary>
-    public static Color GetColorByHPSixColorRange(int hp, int maxIndex)
+    public static Color GetColorByHPFourColorRange(int hp, int maxIndex)
     {
         int min = 100;
         int max = 255;
@@ -361,9 +361,9 @@ public class Circle : PoolObject
         {
             // Ice hits only slow the circle once per weapon fireRate, and each one restarts the 3
             // second timer that puts the speed back.
-            if (Time.realtimeSinceStartup - lastSlowdownPercentage > weapon.fireRate)
+            if (Time.realtimeSinceStartup - lastSlowdownTime > weapon.fireRate)
             {
-                lastSlowdownPercentage = Time.realtimeSinceStartup;
+                lastSlowdownTime = Time.realtimeSinceStartup;
                 SlowDown(weapon.SlowdownPercentage);
                 CancelInvoke("ReturnInitSpeed");
                 Invoke("ReturnInitSpeed", 3f);
@@ -435,8 +435,8 @@ public class Circle : PoolObject
             Util.SpinUpNumber(string.Format("+{0}", Player.Instance.GetAdditionScore), addScoreScale, addScoreColor, mTransform.position, lockTime);
             GameManager.Instance.AddScore(Player.Instance.GetAdditionScore);
         }
-        GameObject circle = TrashMan.spawn("CircleParticle", mTransform.position, Quaternion.Euler(new Vector3(0, 180, 0)));
-        circle.GetComponent<CirclePartical>().ChangeColor(200, mSprite.color);
+        GameObject particle = TrashMan.spawn("CircleParticle", mTransform.position, Quaternion.Euler(new Vector3(0, 180, 0)));
+        particle.GetComponent<CirclePartical>().ChangeColor(200, mSprite.color);
 
 
         if (mRandomBonusType == RandomBonusType.HaveRequired)

@@ -132,11 +132,11 @@ public class CircleSpawner : MonoBehaviour
         if (PopupSystem.Instance.isTutorialLevelCircle)
         {
             PopupSystem.Instance.isTutorialLevelCircle = false;
-            Dir dd = new Dir();
-            dd.o = Orbit.D;
-            dd.x = 5;
-            dd.y = 5;
-            GameObject circle = TrashMan.spawn("Circle", GetSpawPos(dd));
+            Dir tutorialDir = new Dir();
+            tutorialDir.o = Orbit.D;
+            tutorialDir.x = 5;
+            tutorialDir.y = 5;
+            GameObject circle = TrashMan.spawn("Circle", GetSpawPos(tutorialDir));
             // The tutorial circle has speed 0, type 0 and size 1, and always carries a bonus.
             circle.GetComponent<Circle>().Config(0, 0, Orbit.D, 1, true);
         }

@@ -17,7 +17,7 @@ public class LaserMutilRays : Weapon
     {
         base.StopFire();
         isEnableFire = false;
-        CancelInvoke("ExploreTarget");
+        CancelInvoke("ExplodeTargets");
         for (int i = 0; i < lineRenderers.Length; i++)
         {
             lineRenderers[i].enabled = false;
@@ -53,11 +53,11 @@ public class LaserMutilRays : Weapon
             lineRenderers[i].endColor = color;
         }
         isEnableFire = true;
-        Invoke("ExploreTarget", time);
+        Invoke("ExplodeTargets", time);
         SoundManager.Instance.PlaySfx("laser_multiray", true);
     }
 
-    private void ExploreTarget()
+    private void ExplodeTargets()
     {
         paint = false;
         // Explosion ignores circles that have already exploded, but a circle pooled and reused

@@ -38,7 +38,7 @@ public class Player : MonoBehaviour
     private Sequence seekSequence;
     private Sequence superFastBulletSequence;
     private Sequence powerXDamageSequence;
-    private Sequence laserWeaponequence;
+    private Sequence laserWeaponSequence;
     private Sequence sawSequence;
     private Sequence rotateWeaponSequence;
     private Sequence protectRingSequence;
@@ -201,7 +201,7 @@ public class Player : MonoBehaviour
             case BonusType.LaserBulletX2:
             case BonusType.LaserBulletX5:
             case BonusType.LaserBulletX10:
-                CheckToKillSequenceTween(laserWeaponequence);
+                CheckToKillSequenceTween(laserWeaponSequence);
                 laserWeapon.StopFire();
                 coolDown.Stop();
                 SoundManager.Instance.StopSfx("laser_multiray");
@@ -405,7 +405,7 @@ public class Player : MonoBehaviour
         laserWeapon.ChangeColor(colorIndex);
         laserWeapon.Fire();
         coolDown.StartCoolDown(duration);
-        laserWeaponequence = DOTween.Sequence().AppendInterval(duration).AppendCallback(() =>
+        laserWeaponSequence = DOTween.Sequence().AppendInterval(duration).AppendCallback(() =>
         {
             bonusType = BonusType.None;
             laserWeapon.StopFire();
@@ -671,7 +671,7 @@ public class Player : MonoBehaviour
     {
         var angle = 0f;
         var numRays = 1;
-        var time2ftot1 = 0.05f;
+        var fireRate = 0.05f;
         var fireMotorSpeed = 6f;
         var motorSpeed = 3f;
         var bulletColor = Color.white;
@@ -683,20 +683,20 @@ public class Player : MonoBehaviour
             angle = 5;
             numRays = 2;
             motorSpeed =4;
-            time2ftot1 = 0.02f;
+            fireRate = 0.02f;
             fireMotorSpeed = 10;
         }
         else if (bonusType == BonusType.RotateBulletX5)
         {
       
-            time2ftot1 = 0.02f;
+            fireRate = 0.02f;
             angle = 90;
             numRays = 3;
             motorSpeed =5;
-            time2ftot1 = 0.015f;
+            fireRate = 0.015f;
             fireMotorSpeed = 15;
         }
-        rotateWeapon.ChangeConfig(weaponManager.FireTime(19), fireMotorSpeed, time2ftot1, angle, numRays);
+        rotateWeapon.ChangeConfig(weaponManager.FireTime(19), fireMotorSpeed, fireRate, angle, numRays);
         rotateWeapon.ChangeMotorSpeed(motorSpeed);
         rotateWeapon.ChangeBulletColor(bulletColor);
         rotateWeapon.SetXDamageRatio(xDamageRatio);
@@ -865,7 +865,7 @@ public class Player : MonoBehaviour
     private void ChangeColor(float hp)
     {
         // The colour band is picked from hp rounded up, against a scale of 50.
-        mSprite.color = Circle.GetColorByHPSixColorRange(Mathf.CeilToInt(hp), 50);
+        mSprite.color = Circle.GetColorByHPFourColorRange(Mathf.CeilToInt(hp), 50);
        
     }		
 

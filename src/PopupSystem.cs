@@ -339,7 +339,7 @@ public class PopupSystem : MonoBehaviour {
         float runningTime = Time.realtimeSinceStartup - sessionTimeStart;
 		System.TimeSpan t = System.TimeSpan.FromSeconds(runningTime);
 
-		string answer = string.Format("{0:D2}h:{1:D2}m:{2:D2}s",
+		string sessionTime = string.Format("{0:D2}h:{1:D2}m:{2:D2}s",
 										t.Hours,
 										t.Minutes,
 										t.Seconds);
@@ -355,7 +355,7 @@ public class PopupSystem : MonoBehaviour {
 				{
 					GamePrefrence.SetBool(PreKey.SurveyDone, true);
 					CheckActivePopup(surveyPopup);
-                    surveyPopup.Show(answer);
+                    surveyPopup.Show(sessionTime);
 				}
 				else
 				{
@@ -385,20 +385,20 @@ public class PopupSystem : MonoBehaviour {
 	}
 
 	public void ShowHUD(float delay, float duration) {
-        UITweener[] temp = gameMode == GameMode.Noraml ? hudTweens : pvpHUDTweens;
-        for (int i = 0; i < temp.Length; i++) {
-            temp[i].delay = delay;
-            temp[i].duration = duration;
-            temp[i].PlayForward();
+        UITweener[] tweens = gameMode == GameMode.Noraml ? hudTweens : pvpHUDTweens;
+        for (int i = 0; i < tweens.Length; i++) {
+            tweens[i].delay = delay;
+            tweens[i].duration = duration;
+            tweens[i].PlayForward();
         }
 	}
     
 	public void HideHUD(float delay, float duration) {
-        UITweener[] temp = gameMode == GameMode.Noraml ? hudTweens : pvpHUDTweens;
-		for (int i = 0; i < temp.Length; i++) {
-			temp[i].delay = delay;
-			temp[i].duration = duration;
-			temp[i].PlayReverse();
+        UITweener[] tweens = gameMode == GameMode.Noraml ? hudTweens : pvpHUDTweens;
+		for (int i = 0; i < tweens.Length; i++) {
+			tweens[i].delay = delay;
+			tweens[i].duration = duration;
+			tweens[i].PlayReverse();
 		}
 	}
 

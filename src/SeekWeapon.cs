@@ -15,11 +15,11 @@ public class SeekWeapon : Weapon
             if (!circles[i].Seeked)
             {
                 circles[i].SetSeekState(true);
-                var gameObject = TrashMan.spawn("SeekBullet", firePos,
+                var bullet = TrashMan.spawn("SeekBullet", firePos,
                     Quaternion.Euler(0f, 0f, 0f));
 
                 // The bullet speed follows the circle's speed, clamped to between 6 and 10.
-                gameObject.GetComponent<SeekBullet>().Seek(circles[i].RefTrans, Mathf.Clamp(circles[i].speed * 1f, 6, 10), false);
+                bullet.GetComponent<SeekBullet>().Seek(circles[i].RefTrans, Mathf.Clamp(circles[i].speed * 1f, 6, 10), false);
             }
         }
 

@@ -38,7 +38,7 @@ public class SpinNumber : PoolObject
                 Color col = text.color;
                 col.a = 0;
                 float t = 0.4f;
-                DOTween.To(() => text.color, Color => text.color = Color, col, t);
+                DOTween.To(() => text.color, color => text.color = color, col, t);
                 if (gameObject.activeSelf)
                     TrashMan.despawnAfterDelay(gameObject, t);
             });

@@ -29,7 +29,7 @@ public class WeaponManager : MonoBehaviour
     
     public const float ICE_WEAPON_D10 = 10f;
     public const float ICE_WEAPON_D50 = 50f;
-    public const float ICE_WEAPON_D1oo = 100f;
+    public const float ICE_WEAPON_D100 = 100f;
 
     public const float SAW_X_DAMGE = 10f;
     public const int MAX_WEAPON = 20;

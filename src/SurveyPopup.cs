@@ -24,7 +24,7 @@ public class SurveyPopup : MonoBehaviour
 
 	private string reason = string.Empty;
 	private string result = string.Empty;
-	private string sectionTime = string.Empty;
+	private string sessionTime = string.Empty;
 
 	private void ShowNextQuestion(ref GameObject[] questions, ref int index)
 	{
@@ -167,11 +167,11 @@ public class SurveyPopup : MonoBehaviour
 		Application.Quit();
 	}
 
-	public void Show(string _sessionTime)
+	public void Show(string sessionTime)
 	{
 		SoundManager.Instance.PlaySfx("click");
 		// The session time is only stored here.
-		this.sectionTime = _sessionTime;
+		this.sessionTime = sessionTime;
 
 		gameObject.SetActive(true);
 	}

@@ -259,7 +259,7 @@ public class AlriRelDatabase : MonoBehaviour
 					foreach (var item in users) {
 						var user  = item as Dictionary<string, object>;
 						var score = Util.TryGetDictInt(user, SCORE);
-						arr[index] = (int)score;
+						arr[index] = score;
 						index++;
 					}
 					Array.Sort(arr);

@@ -284,10 +284,9 @@ public class Bonus : PoolObject
 
 
         // random ra loại bonus
-        BonusType bonusType = startBonusTypes[UnityEngine.Random.Range(0, startBonusTypes.Length)];
         // Random.Range with int bounds excludes the upper bound, so every slot is reachable and
         // none is out of range.
-        return bonusType;
+        return startBonusTypes[UnityEngine.Random.Range(0, startBonusTypes.Length)];
     }
 
 

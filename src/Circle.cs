@@ -83,7 +83,7 @@ public class Circle : PoolObject
         ChangeColor();
 
         // Only Orbit.ZR starts moving right; every other orbit starts with fromLeftSide false.
-        MoveDown(orbit == Orbit.ZR ? true : false);
+        MoveDown(orbit == Orbit.ZR);
     }
 
     private void RandomBonus()

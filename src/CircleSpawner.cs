@@ -164,8 +164,7 @@ public class CircleSpawner : MonoBehaviour
         v.y = Screen.height - Screen.height / (verArrays.Length - 4) * (dir.y + 1);
         // z is the distance from the camera that ScreenToWorldPoint uses.
         v.z = 10;
-        Vector3 pos = Camera.ScreenToWorldPoint(v);
-        return pos;
+        return Camera.ScreenToWorldPoint(v);
     }
 
     public int SpawnedIndex { get { return spawnedIndex; } }

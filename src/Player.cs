@@ -85,8 +85,7 @@ public class Player : MonoBehaviour
         // 114.6 is about twice the degrees in a radian, so the result is the full cone across the
         // orb's width at the top edge, scaled by rays/10 and by 1.5. For example, width 1 and
         // distance 10 with 10 rays gives atan(0.1) * 114.6 * 1.5 ≈ 17 degrees.
-        float angle = ((float)numrays / 10f) * Mathf.Atan(mMeshRenderer.bounds.size.x / maxTargetDistance) * 114.6f * 1.5f;
-        return angle;
+        return (numrays / 10f) * Mathf.Atan(mMeshRenderer.bounds.size.x / maxTargetDistance) * 114.6f * 1.5f;
     }
 
     public void CalculateDistanceFromPlayerToTopScreen()
@@ -880,7 +879,6 @@ public class Player : MonoBehaviour
 
     private void Resize(bool up)
     {
-        float lastScale = mSprite.scale.x;
         float currentScale = GetSpriteScaleByHeath(up);
         mSprite.scale = new Vector3(currentScale, currentScale, currentScale);
         // The power-up particle is kept at the same scale as the sprite.

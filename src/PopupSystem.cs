@@ -380,8 +380,7 @@ public class PopupSystem : MonoBehaviour {
 	#region Some Function Shared Between The Both Mode
 
 	public static int GetCheckPoint(int currentLevel) {
-		int checkPoint = ((currentLevel - 1) / 4) * 4 + 1;
-		return checkPoint;
+		return ((currentLevel - 1) / 4) * 4 + 1;
 	}
 
 	public void ShowHUD(float delay, float duration) {

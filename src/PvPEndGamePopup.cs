@@ -55,7 +55,7 @@ public class PvPEndGamePopup : MonoBehaviour
         // score. The labels array may not be longer than four.
         labelValues = new string[] { yourTime, string.Format("{0}", yourScore), opponentTime, string.Format("{0}", opponentScore) };
 
-        labels[0].text = labelValues[0].ToString();
+        labels[0].text = labelValues[0];
         StartCoroutine(SpinNumber(labels.Length));
 
         SoundManager.Instance.StopMusic();

@@ -135,23 +135,13 @@ public class PvPQuickPlay : Photon.PunBehaviour
     {
 		if (newPlayer != null)
 		{
-			PhotonPlayerData data = PopupSystem.Instance.myData;
 			ExitGames.Client.Photon.Hashtable hash = newPlayer.customProperties;
 
-			int win = 0;
-			win = (int)hash["win"];
-
-			string os = "Android";
-			os = (string)hash["os"];
-
-			string nickname = "Unknown";
-			nickname = (string)hash["nickname"];
-
-			int bestScore = 0;
-			bestScore = (int)hash["bestScore"];
-
-			string userId = "0";
-			userId = (string)hash["userId"];
+			int win = (int)hash["win"];
+			string os = (string)hash["os"];
+			string nickname = (string)hash["nickname"];
+			int bestScore = (int)hash["bestScore"];
+			string userId = (string)hash["userId"];
 
 			UpdateOptInfo(nickname, bestScore, win, os, userId);
 		}
@@ -186,8 +176,7 @@ public class PvPQuickPlay : Photon.PunBehaviour
         PhotonPlayer[] others = PhotonNetwork.otherPlayers;
         if (others.Length > 0)
         {
-            PhotonPlayer player = others[0];
-            UpdateOptInfo(player);
+            UpdateOptInfo(others[0]);
         }
     }
 

@@ -10,14 +10,12 @@ public class RandomRayWeapon : Weapon
     /// </summary>
     public override void SpawnBullet(Vector3 firePos)
     {
-        var index = 1;
         for (var i = 0; i < maxRays; i++)
         {
             var bullet = TrashMan.spawn("Bullet", firePos,
                 Quaternion.Euler(0f, 0f, Random.Range(-maxOpenAngle / 2f, maxOpenAngle / 2f)));
 
             bullet.GetComponent<Bullet>().Move(bulletSpeed, bulletSpriteID, weaponType, bulletColor);
-            index++;
         }
 
         SoundManager.Instance.PlaySfx("machine_gun_shot_1");

@@ -1,9 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
-using System.Linq;
-using Object = System.Object;
 /// <summary>
 /// Pooled floating text that rises one unit, fades out over 0.4 seconds, then returns to the pool.
 /// </summary>

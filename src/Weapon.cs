@@ -110,8 +110,7 @@ public class Weapon : MonoBehaviour
     public float VibrateBeforeFire()
     {
         // Example: an angle of 30 gives a random spread between 28 and 32.
-        float angle = Util.RandomSyncLockFloat(this.maxOpenAngle - 2, this.maxOpenAngle + 2);
-        return angle;
+        return Util.RandomSyncLockFloat(this.maxOpenAngle - 2, this.maxOpenAngle + 2);
     }
 
     public virtual void Fire()

@@ -88,7 +88,7 @@ public class WeaponManager : MonoBehaviour
         for (int i = 0; i < MAX_WEAPON; i++)
         {
             // Discards the results; this also needs CIRCLE_HP to have at least 50 entries.
-            CalculateDamagePerShot((float)LevelGenerator.CIRCLE_HP[49], FireTime(i), FireRate(i), Rays(i), 1);
+            CalculateDamagePerShot(LevelGenerator.CIRCLE_HP[49], FireTime(i), FireRate(i), Rays(i), 1);
         }
 
     }
@@ -158,11 +158,7 @@ public class WeaponManager : MonoBehaviour
         var minFireRate = damageRatio / fireRate;
         var allBulletHit = maxRays * minFireRate;
     
-        var damage = hp / allBulletHit;
-
-        var temp = damage * allBulletHit;
-
-        return damage;
+        return hp / allBulletHit;
     }
 }
 public class WeaponPara

@@ -80,12 +80,12 @@ public class Bonus : PoolObject
                 {
                     // If PowerUp(1) returns false, the +3HP text appears only when HeathUp returns
                     // true. If PowerUp(1) returns true, the heal still runs but shows no text.
-                    if (Player.Instance.HeathUp(3, Color.green))
-                        Util.SpinUpText(Player.Instance.FirePos, string.Format("+{0}HP", 3));
+                    if (Player.Instance.HeathUp(Player.HP_BONUS, Color.green))
+                        Util.SpinUpText(Player.Instance.FirePos, string.Format("+{0}HP", Player.HP_BONUS));
                 }
                 else
                 {
-                    Player.Instance.HeathUp(3, Color.green);
+                    Player.Instance.HeathUp(Player.HP_BONUS, Color.green);
                 }
                 // update lại súng đạn thường
 

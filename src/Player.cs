@@ -23,7 +23,7 @@ public class Player : MonoBehaviour
     public GameObject saw;
     public Transform powerUpParticle;
     public int currentBulletIndex;
-    public float hp = 1;
+    public float hp = START_HP;
     private float maxTargetDistance;
     private bool isSawBonus = false;
     private bool isProtected = false;
@@ -292,31 +292,31 @@ public class Player : MonoBehaviour
                 EquipLightning(1, 3);
                 break;
             case BonusType.LaserBulletX2:
-                EquipLaserWeapon(6, 0.5f, 0);
+                EquipLaserWeapon(6, WeaponManager.LASER_X_2, 0);
                 break;
             case BonusType.LaserBulletX5:
-                EquipLaserWeapon(6, 1f, 1);
+                EquipLaserWeapon(6, WeaponManager.LASER_X_5, 1);
                 break;
             case BonusType.LaserBulletX10:
-                EquipLaserWeapon(6, 2f, 2);
+                EquipLaserWeapon(6, WeaponManager.LASER_X_10, 2);
                 break;
             case BonusType.X2Power:
-                EquipXPower(6, 2f, laserWeapon.colors[0]);
+                EquipXPower(6, WeaponManager.POWER_X_2, laserWeapon.colors[0]);
                 break;
             case BonusType.X5Power:
-                EquipXPower(6, 5f, laserWeapon.colors[1]);
+                EquipXPower(6, WeaponManager.POWER_X_5, laserWeapon.colors[1]);
                 break;
             case BonusType.X10Power:
-                EquipXPower(6, 10f, laserWeapon.colors[2]);
+                EquipXPower(6, WeaponManager.POWER_X_10, laserWeapon.colors[2]);
                 break;
             case BonusType.SuperFastBullet30:
-                EquipSuperFastWeapon(6, 5f);
+                EquipSuperFastWeapon(6, WeaponManager.SUPER_X_5);
                 break;
             case BonusType.SuperFastBullet180:
-                EquipSuperFastWeapon(6, 10f);
+                EquipSuperFastWeapon(6, WeaponManager.SUPER_X_10);
                 break;
             case BonusType.SuperFastBullet360:
-                EquipSuperFastWeapon(6, 15f);
+                EquipSuperFastWeapon(6, WeaponManager.SUPER_X_15);
                 break;
             case BonusType.SeekBullet:
                 EquipSeekWeapon(3, 3);
@@ -328,28 +328,28 @@ public class Player : MonoBehaviour
                 EquipSlowDownSpeed(8, 60f);
                 break;
             case BonusType.RotateBulletX2:
-                EquipRotateWeapon(6, 1f);
+                EquipRotateWeapon(6, WeaponManager.ROTATE_WEAPON_X_2);
                 break;
             case BonusType.RotateBulletX3:
-                EquipRotateWeapon(6, 2f);
+                EquipRotateWeapon(6, WeaponManager.ROTATE_WEAPON_X_3);
                 break;
             case BonusType.RotateBulletX5:
-                EquipRotateWeapon(6, 4f);
+                EquipRotateWeapon(6, WeaponManager.ROTATE_WEAPON_X_5);
                 break;
             case BonusType.SuperWeapon:
-                EquipSuperWeapon(5, 5f);
+                EquipSuperWeapon(5, WeaponManager.SUPER_WEAPON_X_5);
                 break;
             case BonusType.X2Point:
-                EquipXPoint(10, 2);
+                EquipXPoint(10, WeaponManager.POINT_X2);
                 break;
             case BonusType.X3Point:
-                EquipXPoint(19, 3);
+                EquipXPoint(19, WeaponManager.POINT_X3);
                 break;
             case BonusType.X5Point:
-                EquipXPoint(10, 5);
+                EquipXPoint(10, WeaponManager.POINT_X5);
                 break;
             case BonusType.IceWeapon:
-                EquipIceWeapon(10,10);
+                EquipIceWeapon(10, WeaponManager.ICE_WEAPON_D10);
                 break;
             case BonusType.NuclearBomb:
                 EquipNuclearBomb();
@@ -399,7 +399,7 @@ public class Player : MonoBehaviour
         randomRayWeapon.StopFire();
         // The laser uses the level-19 fire time, single ray and zero spread, whatever the player's
         // level.
-        laserWeapon.ChangeConfig(weaponManager.FireTime(19), 10, 0.08f, 0, 1);
+        laserWeapon.ChangeConfig(weaponManager.FireTime(19), WeaponManager.maxBulletSpeed, WeaponManager.fireRateForMaxSpeed, 0, 1);
         laserWeapon.SetXDamageRatio(xDamageRatio);
         laserWeapon.ChangeColor(colorIndex);
         laserWeapon.Fire();
@@ -453,7 +453,7 @@ public class Player : MonoBehaviour
         randomRayWeapon.StopFire();
         // Every tier uses the level-19 fire time and bullet speed 15. Only angle, ray count and
         // sprite change by tier.
-        divideRayWeapon.ChangeConfig(weaponManager.FireTime(19), 15, 0.05f, angle, numRays);
+        divideRayWeapon.ChangeConfig(weaponManager.FireTime(19), WeaponManager.superBulletSpeed, WeaponManager.fireRateForSuperBullet, angle, numRays);
 
         divideRayWeapon.SetXDamageRatio(xDamageRatio);
         divideRayWeapon.ChangeBulletSpriteId(spriteId);
@@ -473,7 +473,7 @@ public class Player : MonoBehaviour
     {
         
         coolDown.StartCoolDown(duration);
-        randomRayWeapon.ChangeConfig(weaponManager.FireTime(19), 15, 0.05f, 30, weaponManager.Rays(19));
+        randomRayWeapon.ChangeConfig(weaponManager.FireTime(19), WeaponManager.superBulletSpeed, WeaponManager.fireRateForSuperBullet, 30, weaponManager.Rays(19));
         randomRayWeapon.SetXDamageRatio(xDamageRatio);
         randomRayWeapon.ChangeBulletColor( Color.red);
         randomRayWeapon.Fire();
@@ -619,7 +619,7 @@ public class Player : MonoBehaviour
 
     private void EquipSeekWeapon(float fireRate, int maxCount)
     {
-        seekWeapon.ChangeConfig(weaponManager.FireTime(19), 6, fireRate, 180, 15);
+        seekWeapon.ChangeConfig(weaponManager.FireTime(19), WeaponManager.minBulletSpeed, fireRate, 180, 15);
         seekWeapon.Fire();
         // The countdown runs for fireRate * (maxCount - 1) seconds.
         coolDown.StartCoolDown(fireRate * (maxCount-1));

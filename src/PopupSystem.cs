@@ -219,10 +219,10 @@ public class PopupSystem : MonoBehaviour {
 		countUpClock.StartClock(UpdateClock);
 
 		UpdateBonus(BonusType.None);
-		UpdateHp(1, true);
+		UpdateHp(Player.START_HP, true);
 
 		UpdateOptScore(0);
-		UpdateOptHp(1);
+		UpdateOptHp(Player.START_HP);
 		UpdateOptPower(1);
 		UpdateOptBonus(BonusType.None);
 
@@ -758,13 +758,13 @@ public class PopupSystem : MonoBehaviour {
 
 	public void ChecToShowAd() {
 		if (!removeAds) {
-			AdHandler.Instance.ShowAd(3, 4);
+			AdHandler.Instance.ShowAd(Const.AD_NOT_SHOW_DURATION, Const.ADMOB_SHOW_CYCLE);
 		} 
 	}
 
 	public void ShowAd() {
 		if (!removeAds) {
-			AdHandler.Instance.ShowAd(0, 4);
+			AdHandler.Instance.ShowAd(0, Const.ADMOB_SHOW_CYCLE);
 		}
 	}
 
@@ -772,7 +772,7 @@ public class PopupSystem : MonoBehaviour {
 		if (!removeAds) {
 			if (Time.realtimeSinceStartup - lastShowAdTime >= minDuration) {
 				lastShowAdTime = Time.realtimeSinceStartup;
-                AdHandler.Instance.ShowAd(0, 4, true);
+                AdHandler.Instance.ShowAd(0, Const.ADMOB_SHOW_CYCLE, true);
 			}
 		} 
 	}

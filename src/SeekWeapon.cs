@@ -19,7 +19,7 @@ public class SeekWeapon : Weapon
                     Quaternion.Euler(0f, 0f, 0f));
 
                 // The bullet speed follows the circle's speed, clamped to between 6 and 10.
-                bullet.GetComponent<SeekBullet>().Seek(circles[i].RefTrans, Mathf.Clamp(circles[i].speed, 6, 10), false);
+                bullet.GetComponent<SeekBullet>().Seek(circles[i].RefTrans, Mathf.Clamp(circles[i].speed, WeaponManager.minBulletSpeed, WeaponManager.maxBulletSpeed), false);
             }
         }
 

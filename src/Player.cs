@@ -688,7 +688,6 @@ public class Player : MonoBehaviour
         else if (bonusType == BonusType.RotateBulletX5)
         {
       
-            fireRate = 0.02f;
             angle = 90;
             numRays = 3;
             motorSpeed =5;
